@@ -22,10 +22,10 @@ namespace BoxPconn
         {
             get
             {
-                // When built, the length field is the payload length plus 4; for 6 payload bytes
-                // the length field is 10.
+                // When built, the length field counts the error code, the payload and the CRC;
+                // for 6 payload bytes the length field is 12.
                 return new byte[0]
-                    .Concat(BitConverter.GetBytes(Payload.Length + 4))
+                    .Concat(BitConverter.GetBytes(Payload.Length + 4 + TailLength))
                     .Concat(BitConverter.GetBytes(ErrCode))
                     .ToArray();
             }
@@ -42,14 +42,10 @@ namespace BoxPconn
 
         public override int TailLength { get { return 2; } }
 
-        public override byte[] Tail
-        {
-            get
-            {
-                return Header.Concat(Payload).ToArray().CRC16();
-            }
-            protected set { }
-        }
+        /// <summary>
+        /// The CRC received with the reply, which ValidCheck compares with the computed one.
+        /// </summary>
+        public override byte[] Tail { get; protected set; }
 
         private byte[] CRCBytes = new byte[2];
         public override string PacketName { get; set; }

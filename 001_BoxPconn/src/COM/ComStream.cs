@@ -141,10 +141,10 @@ namespace BoxPconn.COM
                 _client.ReceiveTimeout = 3000;
                 _client.SendTimeout = 3000;
                 var result = _client.BeginConnect(IPAddress.Parse(IP), 1024, null, null);
-                // Waits up to 2 s for the connection. On timeout the socket is closed and an
-                // exception is thrown; EndConnect is never called.
+                // Waits up to 2 s for the connection. On timeout or refusal the socket is closed
+                // and an exception is thrown; EndConnect is never called.
                 result.AsyncWaitHandle.WaitOne(2000,true);
-                if (!result.IsCompleted)
+                if (!result.IsCompleted || !_client.Connected)
                 {
                     _client.Client.Close();
                     throw new Exception(string.Format(LanguageSetting.AIOStringInfo.ConnectionFail, IP));
@@ -287,7 +287,7 @@ namespace BoxPconn.COM
                                 if (baudrateTrs)
                                 {
                                     baudrateTrs = false;
-                                    throw new Exception(LanguageSetting.AIOStringInfo.ReadDataTimeOut);
+                                    throw new PconnIoException(PconnIoCode.ReadTimeout);
                                 }
                                 else
                                 {
@@ -345,7 +345,7 @@ namespace BoxPconn.COM
                             // once.
                             if (totalWaitTime > Timeout)
                             {
-                                throw new Exception(LanguageSetting.AIOStringInfo.ReadDataTimeOut);
+                                throw new PconnIoException(PconnIoCode.ReadTimeout);
                             }
                             totalWaitTime += Interval;
                             Thread.Sleep(Interval);

@@ -1,4 +1,4 @@
-using GSDPro.PubFile;
+using static GSDPro.PubFile;
 using LanguageSetting;
 using System;
 using System.Linq;

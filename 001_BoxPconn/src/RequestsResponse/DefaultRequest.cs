@@ -1,4 +1,3 @@
-using GSDPro.PubFile;
 using LanguageSetting;
 
 namespace BoxPconn.RequestsResponse

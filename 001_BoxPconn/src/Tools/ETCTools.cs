@@ -27,7 +27,7 @@ namespace BoxPconn.Tools
         {
             Int32 r = -1;
 
-            foreach (var item in GetHarewareInfo(HardwareEnum.Win32_PnPEntity, "Name"))
+            foreach (var item in GetHarewareInfo(HardwareEnum.Win32_PnPEntity, "Name") ?? new String[0])
             {
                 // Names shorter than 23 characters are skipped before the substring parsing.
                 if (item.Length >= 23)

@@ -1,0 +1,83 @@
+// Stand-in: serves one Station over TCP port 1024 and a serial port path (not a real device).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace DeviceStandIn
+{
+    public class StandIn : IDisposable
+    {
+        public const int PconnPort = 1024;
+
+        private readonly List<IDisposable> open = new List<IDisposable>();
+
+        public Station Station { get; private set; }
+
+        /// <summary>
+        /// Serves the station on address:1024 when address is given, and on the serial port path
+        /// (a device such as a pseudo-terminal) when that is given.
+        /// </summary>
+        public StandIn(string stationFile, string address, string serialPath = null)
+        {
+            Station = Station.Load(stationFile);
+            PconnHandler handler = new PconnHandler(Station);
+            if (!string.IsNullOrEmpty(address))
+            {
+                TcpListener listener = new TcpListener(IPAddress.Parse(address), PconnPort);
+                listener.Start();
+                open.Add(listener);
+                Run(() =>
+                {
+                    while (true)
+                    {
+                        TcpClient client = listener.AcceptTcpClient();
+                        lock (open) open.Add(client);
+                        Run(() => ServeAll(handler, client.GetStream()));
+                    }
+                });
+            }
+            if (!string.IsNullOrEmpty(serialPath))
+            {
+                FileStream port = new FileStream(serialPath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+                open.Add(port);
+                Run(() => ServeAll(handler, port));
+            }
+        }
+
+        private static void ServeAll(PconnHandler handler, Stream stream)
+        {
+            while (handler.Serve(stream))
+            {
+            }
+        }
+
+        /// <summary>
+        /// Runs a serving loop in the background; it ends when its socket or port is closed.
+        /// </summary>
+        private static void Run(Action loop)
+        {
+            new Thread(() =>
+            {
+                try
+                {
+                    loop();
+                }
+                catch (Exception ex) when (ex is IOException || ex is SocketException || ex is InvalidOperationException)
+                {
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            lock (open)
+            {
+                open.ForEach(o => o.Dispose());
+                open.Clear();
+            }
+        }
+    }
+}
