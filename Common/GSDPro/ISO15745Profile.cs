@@ -31,6 +31,14 @@ namespace GSDPro
             return item == null ? fallback : GetTextByTextID(item.TextId);
         }
 
+        /// <summary>
+        /// The same lookup for a code given as four bytes, most significant first.
+        /// </summary>
+        public string GetErrorTextByErrorType(byte[] bigEndianCode, string fallback)
+        {
+            return GetErrorTextByErrorTypeUInt((uint)(bigEndianCode[0] << 24 | bigEndianCode[1] << 16 | bigEndianCode[2] << 8 | bigEndianCode[3]), fallback);
+        }
+
         private static uint? ParseCode(string text)
         {
             string hex = text?.Trim();

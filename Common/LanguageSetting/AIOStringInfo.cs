@@ -1,9 +1,10 @@
 namespace LanguageSetting
 {
     /// <summary>
-    /// Text resources of the program; the {n} placeholders are filled by the callers.
+    /// Text resources of the program; the {n} placeholders are filled by the callers. This file
+    /// holds the station protocol's texts, the files beside it the other parts'.
     /// </summary>
-    public static class AIOStringInfo
+    public static partial class AIOStringInfo
     {
         // Link
         public static string ConnectionFail { get; } = "Connection to {0} failed";
