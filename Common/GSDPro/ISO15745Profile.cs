@@ -22,6 +22,57 @@ namespace GSDPro
         }
 
         /// <summary>
+        /// The English text where the file has one, else the primary text.
+        /// </summary>
+        public string GetEnglishTextByTextID(string textId)
+        {
+            TextItem text = ProfileBody.ApplicationProcess.ExternalTextList.Language
+                .Where(l => l.Lang == "en").SelectMany(l => l.Text).FirstOrDefault(t => t.TextId == textId);
+            return text == null ? GetTextByTextID(textId) : text.Value;
+        }
+
+        public DeviceAccessPointItem FindDeviceAccessPointItem(uint moduleIdentNumber)
+        {
+            return ProfileBody.ApplicationProcess.DeviceAccessPointList
+                .FirstOrDefault(d => ParseCode(d.ModuleIdentNumber) == moduleIdentNumber);
+        }
+
+        public ModuleItem FindModuleItem(uint moduleIdentNumber)
+        {
+            return ProfileBody.ApplicationProcess.ModuleList
+                .FirstOrDefault(m => ParseCode(m.ModuleIdentNumber) == moduleIdentNumber);
+        }
+
+        public SubmoduleItem FindSubModuleItem(string id)
+        {
+            return ProfileBody.ApplicationProcess.SubmoduleList.FirstOrDefault(s => s.ID == id);
+        }
+
+        /// <summary>
+        /// The submodule of the given ident number among those the module may take.
+        /// </summary>
+        public SubmoduleItem FindSubmoduleItem(uint moduleIdentNumber, uint submoduleIdentNumber)
+        {
+            ModuleItem module = FindModuleItem(moduleIdentNumber);
+            if (module == null)
+            {
+                return null;
+            }
+            return module.UseableSubmodules.Select(u => FindSubModuleItem(u.SubmoduleItemTarget))
+                .FirstOrDefault(s => s != null && ParseCode(s.SubmoduleIdentNumber) == submoduleIdentNumber);
+        }
+
+        public ArrayItem FindArrayItem(string id)
+        {
+            return ProfileBody.ApplicationProcess.ArrayList.FirstOrDefault(a => a.ID == id);
+        }
+
+        public StructItem FindStructItem(string id)
+        {
+            return ProfileBody.ApplicationProcess.StructList.FirstOrDefault(a => a.ID == id);
+        }
+
+        /// <summary>
         /// Text of a device error code, or fallback when the loaded description has none.
         /// </summary>
         public string GetErrorTextByErrorTypeUInt(uint errorType, string fallback)
@@ -39,7 +90,7 @@ namespace GSDPro
             return GetErrorTextByErrorTypeUInt((uint)(bigEndianCode[0] << 24 | bigEndianCode[1] << 16 | bigEndianCode[2] << 8 | bigEndianCode[3]), fallback);
         }
 
-        private static uint? ParseCode(string text)
+        public static uint? ParseCode(string text)
         {
             string hex = text?.Trim();
             if (hex != null && hex.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
@@ -49,45 +100,5 @@ namespace GSDPro
             uint code;
             return uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out code) ? code : (uint?)null;
         }
-    }
-
-    public class ProfileBody
-    {
-        public ApplicationProcess ApplicationProcess { get; set; } = new ApplicationProcess();
-    }
-
-    public class ApplicationProcess
-    {
-        [XmlArrayItem("ErrorTypeItem")]
-        public List<ErrorTypeItem> ErrorTypeList { get; set; } = new List<ErrorTypeItem>();
-
-        public ExternalTextList ExternalTextList { get; set; } = new ExternalTextList();
-    }
-
-    public class ErrorTypeItem
-    {
-        /// <summary>
-        /// The code as hex text, e.g. 0x00000041.
-        /// </summary>
-        [XmlAttribute]
-        public string ErrorType { get; set; }
-
-        [XmlAttribute]
-        public string TextId { get; set; }
-    }
-
-    public class ExternalTextList
-    {
-        [XmlArrayItem("Text")]
-        public List<TextItem> PrimaryLanguage { get; set; } = new List<TextItem>();
-    }
-
-    public class TextItem
-    {
-        [XmlAttribute]
-        public string TextId { get; set; }
-
-        [XmlAttribute]
-        public string Value { get; set; }
     }
 }

@@ -4,7 +4,7 @@ using BoxPconn;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Text;
-using RenveLix.Tools;
+using BoxPconn.Tools;
 using System.Collections.ObjectModel;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 
@@ -194,7 +194,7 @@ namespace RenveLix.Model
 			{
 				// Fits the UTF-8 bytes of the shown name to 32 bytes through MyByteFull; a
 				// multi-byte character may be split at that limit.
-				return BytesToolsHelper.MyByteFull(Encoding.UTF8.GetBytes(DisplayName), 32);
+				return Encoding.UTF8.GetBytes(DisplayName).MyByteToSpecialLen(32);
 			}
 		}
 

@@ -1,6 +1,5 @@
 using System;
 using RenveLix.Model;
-using RenveLix.View;
 using BoxPconn;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;

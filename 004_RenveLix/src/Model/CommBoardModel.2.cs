@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight.Messaging;
-using MahApps.Metro.Controls;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
@@ -13,7 +12,7 @@ using Xceed.Wpf.Toolkit;
 
 namespace RenveLix.Model
 {
-    public class CommBoardModel : AioBoxbase
+    public partial class CommBoardModel : AioBoxbase
     {
         public void UpdateItemAddress()
         {

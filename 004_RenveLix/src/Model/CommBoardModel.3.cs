@@ -123,9 +123,9 @@ namespace RenveLix.Model
         }
 
         [Browsable(false)]
-        public ObservableCollection<ModuleModel> Modules { get => aik; private set => aik = value; }
+        public ObservableCollection<ModuleModel> Modules { get => _submodules; private set => _submodules = value; }
         [Browsable(false)]
-        public List<string> ModuleResidualCurrentList { get => ail; set => ail = value; }
+        public List<string> ModuleResidualCurrentList { get => _portList; set => _portList = value; }
 
 
         #endregion

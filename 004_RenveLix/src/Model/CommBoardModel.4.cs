@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using GalaSoft.MvvmLight;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using RenveLix.Helper;
 using BoxPconn;
 
 namespace RenveLix.Model

@@ -1,7 +1,6 @@
 namespace RenveLix.Model
 {
     #region using
-    using AIOCore.Manager;
     #region using BoxPconn
     using BoxPconn;
     using BoxPconn.Model;
@@ -13,11 +12,9 @@ namespace RenveLix.Model
 
     using GSDPro;
 
-    using IUpdateLib;
 
     using LanguageSetting;
 
-    using MahApps.Metro.Controls.Dialogs;
 
     using Newtonsoft.Json;
 

@@ -4,21 +4,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using BoxPconn;
-using BoxPconn.Enum;
 using BoxPconn.Model;
-using CnifCommonLib.AioPcon_Before.Model;
-using CnifCommonLib.Base;
-using CnifCommonLib.Model;
-using CnifCommonLib.Model.BladeDevice;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using GSDPro;
-using iCubeConfigTool_Ctrl;
-using iCubeConfigTool_Ctrl.Model;
-using IUpdateLib;
 using LanguageSetting;
-using SafetyUnitConfigDevice;
-using BladeIOPconn.Model;
 
 namespace RenveLix.Model
 {

@@ -6,7 +6,7 @@ using GSDPro;
 using System.Runtime.CompilerServices;
 using RenveLix.Model;
 using LanguageSetting;
-using RenveLix.Tools;
+using BoxPconn.Tools;
 
 namespace RenveLix.Model
 {
@@ -282,10 +282,10 @@ namespace RenveLix.Model
                     item.IsAllDataDown = false;
                     item.IsCurrentDataDown = false;
                 }
-                // Only the U8 and U16 groups go through MyIEnumerableToMultipleMin with 4. The U32
+                // Only the U8 and U16 groups go through MyByteFullToMultipleMin with 4. The U32
                 // and U64 groups are appended unchanged.
-                bytes8 = BytesToolsHelper.MyIEnumerableToMultipleMin(bytes8, 4);
-                bytes16 = BytesToolsHelper.MyIEnumerableToMultipleMin(bytes16, 4);
+                bytes8 = ByteToolsHelper.MyByteFullToMultipleMin(bytes8.ToArray(), 4);
+                bytes16 = ByteToolsHelper.MyByteFullToMultipleMin(bytes16.ToArray(), 4);
                 return bytes8.Concat(bytes16.Concat(bytes32.Concat(bytes64))).ToArray();
             }
         }

@@ -12,8 +12,6 @@ using BoxPconn;
 using BoxPconn.Model;
 using GSDPro;
 using LanguageSetting;
-using MahApps.Metro.Controls.Dialogs;
-using RenveLix.Dialogs;
 using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 
 namespace RenveLix.Model
@@ -655,13 +653,14 @@ namespace RenveLix.Model
                 {
                     if (!AIoDevice.IsOpened)
                         throw (new Exception(AIOStringInfo.ErrDeviceIsNotOpen));
-                    // Total counts are sent with + 1, presumably to include the module's own entry
-                    // alongside its submodules. Without IoData, every I/O byte count is sent as
+                    // The module count is the one of the start and finish frames (confirmCount + 1,
+                    // the board included); the submodule count is sent with + 1 for the module's own
+                    // entry alongside its submodules. Without IoData, every I/O byte count is sent as
                     // zero.
                     if (this.VirtualSubmoduleItem.IoData != null)
-                        AIoDevice.WriteFunctionDatas((uint)(Commboard.Modules.Count + 1), this.SlotNum, this.ModuleID, this.DisplayNameByte32, (uint)(SubModules.Count + 1), 0, this.SubModuleID, this.DisplayNameByte32, this.VirtualSubmoduleItem.IoData.IB8Count, this.VirtualSubmoduleItem.IoData.IB16Count, this.VirtualSubmoduleItem.IoData.IB32Count, this.VirtualSubmoduleItem.IoData.IB64Count, this.VirtualSubmoduleItem.IoData.OB8Count, this.VirtualSubmoduleItem.IoData.OB16Count, this.VirtualSubmoduleItem.IoData.OB32Count, this.VirtualSubmoduleItem.IoData.OB64Count, (uint)this.VirtualSubmoduleItem.ConfigDatas.Length);
+                        AIoDevice.WriteFunctionDatas((uint)(Commboard.confirmCount + 1), this.SlotNum, this.ModuleID, this.DisplayNameByte32, (uint)(SubModules.Count + 1), 0, this.SubModuleID, this.DisplayNameByte32, this.VirtualSubmoduleItem.IoData.IB8Count, this.VirtualSubmoduleItem.IoData.IB16Count, this.VirtualSubmoduleItem.IoData.IB32Count, this.VirtualSubmoduleItem.IoData.IB64Count, this.VirtualSubmoduleItem.IoData.OB8Count, this.VirtualSubmoduleItem.IoData.OB16Count, this.VirtualSubmoduleItem.IoData.OB32Count, this.VirtualSubmoduleItem.IoData.OB64Count, (uint)this.VirtualSubmoduleItem.ConfigDatas.Length);
                     else
-                        AIoDevice.WriteFunctionDatas((uint)(Commboard.Modules.Count + 1), this.SlotNum, this.ModuleID, this.DisplayNameByte32, (uint)(SubModules.Count + 1), 0, this.SubModuleID, this.DisplayNameByte32, 0, 0, 0, 0, 0, 0, 0, 0, (uint)this.VirtualSubmoduleItem.ConfigDatas.Length);
+                        AIoDevice.WriteFunctionDatas((uint)(Commboard.confirmCount + 1), this.SlotNum, this.ModuleID, this.DisplayNameByte32, (uint)(SubModules.Count + 1), 0, this.SubModuleID, this.DisplayNameByte32, 0, 0, 0, 0, 0, 0, 0, 0, (uint)this.VirtualSubmoduleItem.ConfigDatas.Length);
                 }
             }
             catch (Exception)

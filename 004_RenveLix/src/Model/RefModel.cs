@@ -8,7 +8,7 @@ using GalaSoft.MvvmLight;
 using GSDPro;
 using LanguageSetting;
 using CnifLibX;
-using CnifLibX.Tools;
+using BoxPconn.Tools;
 
 namespace RenveLix.Model
 {

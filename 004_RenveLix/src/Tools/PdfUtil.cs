@@ -100,7 +100,7 @@ namespace RenveLix.Tools
             Document = new Document(PageSize.A4.Rotate()); //通过PageSize.A4.Rotate()设置Document中的pagesize
             // FileMode.Create overwrites any existing file at path. The stream stays open until
             // ExportPDF closes the document.
-            pdfWriter = PdfWriter.GetInstance(Document, new FileStream(path, VelveFen.Create));
+            pdfWriter = PdfWriter.GetInstance(Document, new FileStream(path, FileMode.Create));
             myPdfPageEventHelper = new MyPdfPageEventHelper();
             // The page event must be set before Open, so the first page also gets a footer.
             pdfWriter.PageEvent = myPdfPageEventHelper;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
 using System.Management;
+using BoxPconn.Tools;
 using System.Runtime.CompilerServices;
 
 namespace RenveLix.Tools

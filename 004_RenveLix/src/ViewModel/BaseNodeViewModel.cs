@@ -7,7 +7,6 @@ using System.Dynamic;
 using System.Windows.Interactivity;
 using Microsoft.Win32;
 using System.Windows.Threading;
-using RenveLix.LSResourceProvider;
 
 namespace RenveLix.ViewModel
 {

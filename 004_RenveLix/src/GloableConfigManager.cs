@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+
+namespace RenveLix
+{
+    /// <summary>
+    /// The software settings, kept in GloableConfig.xml beside the program.
+    /// </summary>
+    public class GloableConfigManager
+    {
+        public static string ConfigPath { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GloableConfig.xml");
+
+        public static GloableConfigManager Instance { get; private set; } = new GloableConfigManager();
+
+        /// <summary>
+        /// The string table that ProjectBill loads.
+        /// </summary>
+        public string CnifPath { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StringTable.txt");
+
+        public string CurrentLanguage { get; set; } = "EN";
+
+        public string Accent { get; set; } = "Blue";
+
+        public string LanguageDir { get; set; } = "Language/";
+
+        /// <summary>
+        /// The folder of the device description files; GsdFileName is the one loaded at start.
+        /// </summary>
+        public string GsdDir { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GSD");
+
+        public string GsdFileName { get; set; } = "RemoteIO.gsd";
+
+        /// <summary>
+        /// Reads the settings file; the defaults stay where there is none.
+        /// </summary>
+        public static void LoadConfig()
+        {
+            if (File.Exists(ConfigPath))
+            {
+                using (FileStream stream = File.OpenRead(ConfigPath))
+                {
+                    Instance = (GloableConfigManager)new XmlSerializer(typeof(GloableConfigManager)).Deserialize(stream);
+                }
+            }
+        }
+
+        public static void SaveConfig()
+        {
+            using (FileStream stream = new FileStream(ConfigPath, FileMode.Create))
+            {
+                new XmlSerializer(typeof(GloableConfigManager)).Serialize(stream, Instance);
+            }
+        }
+    }
+}
