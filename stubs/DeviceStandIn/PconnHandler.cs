@@ -100,12 +100,12 @@ namespace DeviceStandIn
             return BitConverter.ToUInt32(p, index * 4);
         }
 
-        private static byte[] Words(params uint[] values)
+        internal static byte[] Words(params uint[] values)
         {
             return values.SelectMany(BitConverter.GetBytes).ToArray();
         }
 
-        private static byte[] Text(string text, int length)
+        internal static byte[] Text(string text, int length)
         {
             return Encoding.UTF8.GetBytes(text ?? "").MyByteToSpecialLen(length);
         }
@@ -140,7 +140,7 @@ namespace DeviceStandIn
                 case 0x09 when words >= 8:
                     return ProcessWrite(p);
                 case (byte)ApplicationCmd.AppCmdDeviceRestart:
-                    Restart();
+                    station.Restart();
                     return Words(0);
                 default:
                     error = (uint)PconnExceptionCode.ErrAppPkgLen;
@@ -322,19 +322,6 @@ namespace DeviceStandIn
                 entry.Outputs = outputs;
             }
             return p.Take(16).Concat(Words(error)).ToArray();
-        }
-
-        /// <summary>
-        /// A restart clears the outputs and the pending writes.
-        /// </summary>
-        private void Restart()
-        {
-            foreach (StationEntry entry in station.Modules.SelectMany(m => m.Submodules))
-            {
-                entry.Outputs = new byte[entry.Outputs.Length];
-            }
-            station.PendingLayout = null;
-            station.ConfigChanged = false;
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in: serves one Station over TCP port 1024 and a serial port path (not a real device).
+// Stand-in: serves one Station over TCP port 1024, the UDP scan ports and a serial port path (not
+// a real device).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,8 +18,9 @@ namespace DeviceStandIn
         public Station Station { get; private set; }
 
         /// <summary>
-        /// Serves the station on address:1024 when address is given, and on the serial port path
-        /// (a device such as a pseudo-terminal) when that is given.
+        /// Serves the station on address:1024 and the scan on address's UDP ports 8967 and 64321
+        /// when address is given, and on the serial port path (a device such as a pseudo-terminal)
+        /// when that is given.
         /// </summary>
         public StandIn(string stationFile, string address, string serialPath = null)
         {
@@ -38,6 +40,24 @@ namespace DeviceStandIn
                         Run(() => ServeAll(handler, client.GetStream()));
                     }
                 });
+                ScanHandler scan = new ScanHandler(Station);
+                foreach (int port in ScanHandler.Ports)
+                {
+                    UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Parse(address), port));
+                    open.Add(udp);
+                    Run(() =>
+                    {
+                        while (true)
+                        {
+                            IPEndPoint from = null;
+                            byte[] reply = scan.HandleFrame(udp.Receive(ref from));
+                            if (reply != null)
+                            {
+                                udp.Send(reply, reply.Length, from);
+                            }
+                        }
+                    });
+                }
             }
             if (!string.IsNullOrEmpty(serialPath))
             {

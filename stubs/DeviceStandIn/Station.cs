@@ -26,6 +26,19 @@ namespace DeviceStandIn
 
         public uint PendingModuleCount { get; set; }
 
+        /// <summary>
+        /// The network side that the scan reports and ConfigNet writes; model, ID and versions are
+        /// the coupler's. MAC as hex bytes, the addresses as dotted text.
+        /// </summary>
+        public string Alias { get; set; } = "";
+        public string Mac { get; set; } = "";
+        public string Ip { get; set; } = "0.0.0.0";
+        public string Subnet { get; set; } = "0.0.0.0";
+        public string Gateway { get; set; } = "0.0.0.0";
+        public string Dns { get; set; } = "0.0.0.0";
+        public string SpareDns { get; set; } = "0.0.0.0";
+        public bool Dhcp { get; set; }
+
         public static Station Load(string path)
         {
             Station station = JsonSerializer.Deserialize<Station>(File.ReadAllText(path));
@@ -43,6 +56,19 @@ namespace DeviceStandIn
                 return null;
             }
             return Modules[(int)slot].Submodules.FirstOrDefault(e => e.SubSlot == subSlot);
+        }
+
+        /// <summary>
+        /// A restart clears the outputs and the pending writes.
+        /// </summary>
+        public void Restart()
+        {
+            foreach (StationEntry entry in Modules.SelectMany(m => m.Submodules))
+            {
+                entry.Outputs = new byte[entry.Outputs.Length];
+            }
+            PendingLayout = null;
+            ConfigChanged = false;
         }
     }
 

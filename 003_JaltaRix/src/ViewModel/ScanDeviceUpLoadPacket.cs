@@ -1,3 +1,4 @@
+using BoxPconn.Tools;
 using GSDPro;
 using LanguageSetting;
 using NorverioTools;
@@ -150,16 +151,14 @@ namespace JaltaRix.ViewModel
         }
 
         /// <summary>
-        /// Reversing BitConverter's bytes puts the CRC high byte first on little-endian machines.
-        /// That is the order the packet's last two bytes are compared in.
+        /// CRC.CRC16 gives the CRC high byte first. That is the order the packet's last two bytes
+        /// are compared in.
         /// </summary>
         protected byte[] GetCRC(byte[] data)
         {
             //计算 CRC
             //转换crc值到byte数组
-            byte[] CRCList = BitConverter.GetBytes(CRCHelper.Modbus_RTU_CRC16(data, (UInt16)data.Length))
-                                      .Reverse()
-                                      .ToArray();
+            byte[] CRCList = CRC.CRC16(data);
             return CRCList;
         }
 

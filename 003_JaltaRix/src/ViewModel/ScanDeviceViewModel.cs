@@ -4,7 +4,7 @@ using GalaSoft.MvvmLight.Messaging;
 using GSDPro;
 using LanguageSetting;
 using JaltaRix.View;
-using NorverioTools;
+using BoxPconn.Tools;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,7 +34,7 @@ namespace JaltaRix.ViewModel
             // already set. The CRC covers everything built so far and must stay last. With four
             // bytes appended the frame is 12 + 4 + 2 = 18 bytes, and the leading 0x0E (14) equals
             // 18 - 4. That is the same length rule DataBasicCheck applies to replies.
-            ScanCommandBytes = ScanCommandBytes.Concat(CRCHelper.GetCRC(ScanCommandBytes)).ToArray();
+            ScanCommandBytes = ScanCommandBytes.Concat(CRC.CRC16(ScanCommandBytes)).ToArray();
         }
 
 
@@ -206,7 +206,12 @@ namespace JaltaRix.ViewModel
         /// Receive(ref _endpoint) overwrites this with the sender's address. OnScan therefore
         /// rebuilds it before every send.
         /// </summary>
-        private IPEndPoint _endpoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), 8967);
+        private IPEndPoint _endpoint = new IPEndPoint(IPAddress.Parse(BroadcastAddress), 8967);
+        /// <summary>
+        /// Where the scan and the per-device commands go: the broadcast address, or a loopback
+        /// address where a station stand-in answers.
+        /// </summary>
+        public static string BroadcastAddress { get; set; } = "255.255.255.255";
         private UdpClient _client;
         public RelayCommand OKCommand
         {
@@ -400,7 +405,7 @@ namespace JaltaRix.ViewModel
 
 
             //使用指定端口
-            _endpoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), Port);
+            _endpoint = new IPEndPoint(IPAddress.Parse(BroadcastAddress), Port);
             // Receive is only called once Available > 0, so this timeout only guards a packet that
             // vanishes between the check and the read.
             _client.Client.ReceiveTimeout = 3000;
@@ -454,9 +459,9 @@ namespace JaltaRix.ViewModel
                                 infos.Add(info);
                                 count++;
                             }
-                            catch (Exception)
+                            catch (Exception e)
                             {
-                                ProcessState.Report(new LogDataItem() { Logtype = LogType.error, Message = err.ErrorCode });
+                                ProcessState.Report(new LogDataItem() { Logtype = LogType.error, Message = e.Message });
                             }
                         }
                     }

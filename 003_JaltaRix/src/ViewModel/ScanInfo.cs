@@ -1,3 +1,4 @@
+using BoxPconn.Tools;
 using GalaSoft.MvvmLight.Command;
 using NorverioTools;
 using System;
@@ -176,7 +177,7 @@ namespace JaltaRix.ViewModel
         /// <summary>
         /// 广播地址
         /// </summary>
-        private IPEndPoint _endpoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), 8967);
+        private IPEndPoint _endpoint = new IPEndPoint(IPAddress.Parse(ScanDeviceViewModel.BroadcastAddress), 8967);
 
 
         /// <summary>
@@ -683,7 +684,7 @@ namespace JaltaRix.ViewModel
                 }
 
                 //数据CRC检查
-                byte[] crc = NorverioTools.CRCHelper.GetCRC(BytesToolsHelper.MyByteTakeSpecial(values, 0, 170));
+                byte[] crc = CRC.CRC16(BytesToolsHelper.MyByteTakeSpecial(values, 0, 170));
                 // The CRC is computed over bytes 0..169 and compared with bytes 170 and 171. On a
                 // mismatch, both the received and the computed CRC bytes go into the message, so a
                 // corrupt frame shows what arrived and what was expected.
@@ -793,7 +794,7 @@ namespace JaltaRix.ViewModel
                           // parsed has a null MAC here, and the send fails into the catch below.
                           this.LightCommandBytes = this.LightCommandBytes.Concat(mAC).ToArray();
 
-                          this.LightCommandBytes = this.LightCommandBytes.Concat(CRCHelper.GetCRC(this.LightCommandBytes)).ToArray();
+                          this.LightCommandBytes = this.LightCommandBytes.Concat(CRC.CRC16(this.LightCommandBytes)).ToArray();
                       }
 
 
@@ -803,7 +804,7 @@ namespace JaltaRix.ViewModel
                           // leaves through that adapter. Port 0 lets the system pick the source
                           // port.
                           _client = new UdpClient(new IPEndPoint(IPAddress.Parse(_scanModuleViewModel.LocalIP), 0));
-                          _endpoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), this.Port);
+                          _endpoint = new IPEndPoint(IPAddress.Parse(ScanDeviceViewModel.BroadcastAddress), this.Port);
 
                           // The command is broadcast rather than sent to the device's IP, because
                           // the device is selected by the MAC inside the frame. This also reaches
@@ -937,14 +938,14 @@ namespace JaltaRix.ViewModel
                         this.ConfigNettCommandBytes = this.ConfigNettCommandBytes.Concat(DNSServerIP).ToArray();
                         this.ConfigNettCommandBytes = this.ConfigNettCommandBytes.Concat(DNSServerIP_Spare).ToArray();
                         this.ConfigNettCommandBytes = this.ConfigNettCommandBytes.Concat(Enable_DHCPBytes).ToArray();         
-                        this.ConfigNettCommandBytes = this.ConfigNettCommandBytes.Concat(CRCHelper.GetCRC(this.ConfigNettCommandBytes)).ToArray();
+                        this.ConfigNettCommandBytes = this.ConfigNettCommandBytes.Concat(CRC.CRC16(this.ConfigNettCommandBytes)).ToArray();
                     }
 
 
                     //发送
                     {
                         _client = new UdpClient(new IPEndPoint(IPAddress.Parse(_scanModuleViewModel.LocalIP), 0));
-                        _endpoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), this.Port);
+                        _endpoint = new IPEndPoint(IPAddress.Parse(ScanDeviceViewModel.BroadcastAddress), this.Port);
 
                         this._client.Send(this.ConfigNettCommandBytes, this.ConfigNettCommandBytes.Length, this._endpoint);
                     }
@@ -974,7 +975,7 @@ namespace JaltaRix.ViewModel
                             datas = this._client.Receive(ref _endpoint);
 
                             //数据基础检查
-                            dataErrorType = DeviceUpLoadPacket.DataBasicCheck(datas, 26395, LanguageSetting.AIOStringInfo.Lighting);
+                            dataErrorType = DeviceUpLoadPacket.DataBasicCheck(datas, 26395, LanguageSetting.AIOStringInfo.Download);
                             if (dataErrorType.Basic == DataErrorBasicType.DataRight)
                             {
                                 break;
@@ -1076,14 +1077,14 @@ namespace JaltaRix.ViewModel
 
                         this.ResetBytes = this.ResetBytes.Concat(mAC).ToArray();
 
-                        this.ResetBytes = this.ResetBytes.Concat(CRCHelper.GetCRC(this.ResetBytes)).ToArray();
+                        this.ResetBytes = this.ResetBytes.Concat(CRC.CRC16(this.ResetBytes)).ToArray();
                     }
 
 
                     //发送
                     {
                         _client = new UdpClient(new IPEndPoint(IPAddress.Parse(_scanModuleViewModel.LocalIP), 0));
-                        _endpoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), this.Port);
+                        _endpoint = new IPEndPoint(IPAddress.Parse(ScanDeviceViewModel.BroadcastAddress), this.Port);
 
                         this._client.Send(this.ResetBytes, this.ResetBytes.Length, this._endpoint);
                     }
