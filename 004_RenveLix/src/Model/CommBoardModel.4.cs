@@ -740,9 +740,8 @@ namespace RenveLix.Model
                     {
                         if (allBladeIOFunctionDataStructs[i][0].ModuleID != moduleModelSameSlotNum.ModuleID)
                         {
-                            // This stores the device data on models[i - 1], by position, while the
-                            // comparison above was made against the module matched by slot.
-                            models[i - 1].BladeIOFunctionData = allBladeIOFunctionDataStructs[i][0];
+                            // The device data goes to the module matched by slot.
+                            moduleModelSameSlotNum.BladeIOFunctionData = allBladeIOFunctionDataStructs[i][0];
                             Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, i.ToString()+"#", allBladeIOFunctionDataStructs[i][0].ModuleID.ToString("X"), moduleModelSameSlotNum.ModuleID.ToString("X")));
                             return false;
                         }

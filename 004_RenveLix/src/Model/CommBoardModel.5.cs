@@ -82,7 +82,7 @@ namespace RenveLix.Model
                     return false;
                 }
 
-                for (int i = 1; i < confirmCount; i++)
+                for (int i = 1; i <= confirmCount; i++)
                 {
                     //配置文件模块
                     ModuleModel moduleModel = Modules.Cast<ModuleModel>().Where(a => (a.SlotNum == FuncInfos[i].SlotNum)).FirstOrDefault();
@@ -250,9 +250,8 @@ namespace RenveLix.Model
                         //比较模块码
                         if (allBladeIOFunctionDataStructs[i][0].ModuleID != moduleModel.ModuleID)
                         {
-                            // On a mismatch, the hardware data goes to the module at the same
-                            // position, which need not be the module found by slot.
-                            modules[i - 1].BladeIOFunctionData = allBladeIOFunctionDataStructs[i][0];
+                            // On a mismatch, the hardware data goes to the module found by slot.
+                            moduleModel.BladeIOFunctionData = allBladeIOFunctionDataStructs[i][0];
                             Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, i.ToString() + "号slot", allBladeIOFunctionDataStructs[i][0].ModuleID.ToString("X4"), moduleModel.ModuleID.ToString("X4")));
                             return false;
                         }

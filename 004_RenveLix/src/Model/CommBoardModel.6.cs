@@ -43,7 +43,7 @@ namespace RenveLix.Model
                 for (uint i = 0; i < FunctionNo; i++)
                 {
                     _Info = new BladeIOFunctionDataStruct();
-                    _Info = _aioDevice.GetModuleFunctionInfo((uint)moduleModel.SlotNum, FunctionNo);
+                    _Info = _aioDevice.GetModuleFunctionInfo((uint)moduleModel.SlotNum, i);
                     if (i == 0)
                     {
                         FunctionNo = _Info.SubmoduleCount;
@@ -65,14 +65,14 @@ namespace RenveLix.Model
                 if (FunctionInfos[0].ModuleID != moduleModel.ModuleID)
                 {
                     Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
-                        moduleModel.ModuleID.ToString() + Application.Current.Resources["SlotStr"],
+                        moduleModel.SlotNum.ToString() + Application.Current.Resources["SlotStr"],
                         FunctionInfos[0].ModuleID.ToString("X2"),
                         moduleModel.ModuleID.ToString("X2")));
                     return false;
                 }
                 // Submodules are looked up by slot number, not by list position, so the configured
                 // order need not follow the device order.
-                for (int i = 1; i < FunctionInfosCount; i++)
+                for (int i = 1; i <= FunctionInfosCount; i++)
                 {
                     SubmoduleModel submoduleModel = moduleModel.SubModules.Cast<SubmoduleModel>()
                         .Where(f => f.SlotNum == FunctionInfos[i].SubSlotNum)
@@ -128,7 +128,7 @@ namespace RenveLix.Model
                     if (moduleModel == null)
                     {
                         Logger.Error(DisplayName, string.Format(AIOStringInfo.SlotNoModule,
-                            allBladeIOFunctionDataStructs[i][0].ModuleID.ToString("X2")));
+                            allBladeIOFunctionDataStructs[i][0].SlotNum.ToString()));
                         return false;
                     }
                     
@@ -193,7 +193,7 @@ namespace RenveLix.Model
                 if (_Info.ModuleID != moduleModel.ModuleID)
                 {
                     Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
-                        moduleModel.ModuleID.ToString() + Application.Current.Resources["SlotStr"],
+                        moduleModel.SlotNum.ToString() + Application.Current.Resources["SlotStr"],
                         _Info.ModuleID.ToString("X2"),
                         moduleModel.ModuleID.ToString("X2")));
                     return false;

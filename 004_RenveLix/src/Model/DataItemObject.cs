@@ -35,6 +35,7 @@ namespace RenveLix.Model
             this.Text = DataName;
             this.EDSText = edsText;
             _iODataModel = iODataModel;
+            IsBigEndian = iODataModel.IsBigEndian;
             this._dataItem = dataItem;
             // The buffer size is the element size times Length. For example, Unsigned16 with
             // Length 3 gives 6 bytes. Both buffers are sized once here and never reallocated.
@@ -98,12 +99,12 @@ namespace RenveLix.Model
         /// </summary>
         private void BitDataItem_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "DatasBitValue")
+            if (e.PropertyName == "DataTemp")
             {
                 RaisePropertyChanged(() => this.DatasTempText);
                 IsModifyDataTemp = true;
             }
-            if (e.PropertyName == "DatasSelectBitValue")
+            if (e.PropertyName == "Data")
             {
                 RaisePropertyChanged(() => this.DatasText);
             }
@@ -254,9 +255,9 @@ namespace RenveLix.Model
                     {
                         // Each bit view reads the shared buffer, so each one has to be told
                         // explicitly to refresh after a copy.
-                        bitView.RaisePropertyChanged("DatasBitValue");
+                        bitView.RaisePropertyChanged("Data");
 
-                        bitView.RaisePropertyChanged("DatasBitValueText");
+                        bitView.RaisePropertyChanged("DatasText");
                     }
                 }
             }
@@ -286,9 +287,9 @@ namespace RenveLix.Model
                 {
                     foreach (BitDataItemObject bitView in BitDataItem)
                     {
-                        bitView.RaisePropertyChanged("DatasTempBitValue");
+                        bitView.RaisePropertyChanged("DataTemp");
 
-                        bitView.RaisePropertyChanged("DatasTempBitValueText");
+                        bitView.RaisePropertyChanged("DatasTempText");
                     }
                 }
                 RaisePropertyChanged(() => this.DatasTempText);
@@ -635,8 +636,9 @@ namespace RenveLix.Model
         }
 
         /// <summary>
-        /// Byte order for both the display and the parsing of this item. Changing it raises no
-        /// notification, so the text shown does not update until another change occurs.
+        /// Byte order for both the display and the parsing of this item, taken from its IO data.
+        /// Changing it raises no notification, so the text shown does not update until another
+        /// change occurs.
         /// </summary>
         public bool IsBigEndian;
 

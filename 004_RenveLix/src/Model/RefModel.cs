@@ -160,10 +160,8 @@ namespace RenveLix.Model
                 }
                 if (DataType == RecordDataRefTypeEnum.BitArea)
                 {
-                    // The check allows value[0] equal to 2^BitLength, one past the largest field
-                    // value. The shift on the next line then pushes that bit into the neighbouring
-                    // bit above the field.
-                    if (value[0] > Math.Pow(2, BitLength))
+                    // A field of BitLength bits holds values below 2^BitLength.
+                    if (value[0] >= Math.Pow(2, BitLength))
                     {
                         throw new FormatException(string.Format(ProjectBill.GetCharInfo("10012", "368"), 0, Math.Pow(2, BitLength)));
                     }
@@ -250,7 +248,7 @@ namespace RenveLix.Model
                 else
                 {
                     // This raises a notice whose property name is "value", not "DatasText".
-                    RaisePropertyChanged(() => value);
+                    RaisePropertyChanged(nameof(value));
                 }
             }
             get
