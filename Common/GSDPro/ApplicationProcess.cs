@@ -172,8 +172,18 @@ namespace GSDPro
         [XmlAttribute]
         public bool ConfigTCP { get; set; }
 
-        [XmlAttribute]
-        public int PowerConsumptionInt { get; set; }
+        /// <summary>
+        /// PowerConsumption as a number: what the module draws, negative for what it feeds.
+        /// </summary>
+        [XmlIgnore]
+        public int PowerConsumptionInt
+        {
+            get
+            {
+                int power;
+                return int.TryParse(PowerConsumption?.Value, out power) ? power : 0;
+            }
+        }
 
         [XmlAttribute]
         public int LengthInt { get; set; }
@@ -272,8 +282,11 @@ namespace GSDPro
         [XmlAttribute]
         public bool Subordinate { get; set; }
 
+        /// <summary>
+        /// How many values of DataType the item holds; one unless the file says otherwise.
+        /// </summary>
         [XmlAttribute]
-        public ushort Length { get; set; }
+        public ushort Length { get; set; } = 1;
 
         [XmlElement("BitDataItem")]
         public List<BitDataItemT> BitDataItem { get; set; } = new List<BitDataItemT>();
@@ -349,8 +362,11 @@ namespace GSDPro
         [XmlAttribute]
         public bool HexDisplay { get; set; }
 
+        /// <summary>
+        /// How many values of DataType the parameter holds; one unless the file says otherwise.
+        /// </summary>
         [XmlAttribute]
-        public int Length { get; set; }
+        public int Length { get; set; } = 1;
     }
 
     public class ValueItem

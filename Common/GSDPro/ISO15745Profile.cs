@@ -90,7 +90,7 @@ namespace GSDPro
             return GetErrorTextByErrorTypeUInt((uint)(bigEndianCode[0] << 24 | bigEndianCode[1] << 16 | bigEndianCode[2] << 8 | bigEndianCode[3]), fallback);
         }
 
-        public static uint? ParseCode(string text)
+        private static uint? ParseCode(string text)
         {
             string hex = text?.Trim();
             if (hex != null && hex.StartsWith("0x", StringComparison.OrdinalIgnoreCase))

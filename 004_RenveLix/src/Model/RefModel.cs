@@ -809,9 +809,9 @@ namespace RenveLix.Model
 
         private class AllowValueObj
         {
-            public object SValue { get; set; }
+            public dynamic SValue { get; set; }
 
-            public object LValue { get; set; }
+            public dynamic LValue { get; set; }
         }
     }
 }
