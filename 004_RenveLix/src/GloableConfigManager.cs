@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -25,11 +26,28 @@ namespace RenveLix
         public string LanguageDir { get; set; } = "Language/";
 
         /// <summary>
-        /// The folder of the device description files; GsdFileName is the one loaded at start.
+        /// The folder of the device description files (ending with a separator, as callers join a
+        /// file name to it); GsdFileName is the one loaded at start.
         /// </summary>
-        public string GsdDir { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GSD");
+        public string GsdDir { get; set; } = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GSD") + Path.DirectorySeparatorChar;
 
         public string GsdFileName { get; set; } = "RemoteIO.gsd";
+
+        /// <summary>
+        /// The languages the program offers (not read from the settings file).
+        /// </summary>
+        [XmlIgnore]
+        public List<AioLanguage> Languages { get; } = new List<AioLanguage>
+        {
+            new AioLanguage { Language = "EN", LanguageName = "English" },
+            new AioLanguage { Language = "CN", LanguageName = "中文" },
+        };
+
+        /// <summary>
+        /// The role of this session; it starts as User and only a password raises it.
+        /// </summary>
+        [XmlIgnore]
+        public OperationLevel operationLevel { get; set; }
 
         /// <summary>
         /// Reads the settings file; the defaults stay where there is none.

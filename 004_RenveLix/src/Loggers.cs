@@ -32,7 +32,8 @@ namespace RenveLix
 namespace RenveLix.Loggers
 {
     /// <summary>
-    /// Writes one log file a day into the folder that LogClear cleans at start.
+    /// Writes one log file a day into the folder that LogClear cleans at start, and hands each
+    /// entry to the log pane (MessagesManager.MainShowMessage).
     /// </summary>
     public class DefaultLogger : ILog
     {
@@ -52,6 +53,7 @@ namespace RenveLix.Loggers
 
         private void Write(LogItem item)
         {
+            MessagesManager.Send(MessagesManager.MainShowMessage, item);
             string line = string.Join("\t", item.Level, item.Date, item.Time, item.From, item.Message)
                 + (item.ErrException == null ? "" : "\t" + item.ErrException);
             try

@@ -1,20 +1,27 @@
 // Stand-in for the called members of MahApps.Metro, which is not served here: the application's
-// accent and theme are kept, not drawn.
+// accent and theme are kept, not drawn; an accent's brush is a plain colour.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Media;
 
 namespace MahApps.Metro
 {
     public class Accent
     {
-        public Accent(string name)
+        public Accent(string name, Color color)
         {
             Name = name;
+            SolidColorBrush brush = new SolidColorBrush(color);
+            brush.Freeze();
+            Resources = new ResourceDictionary();
+            Resources["AccentColorBrush"] = brush;
         }
 
         public string Name { get; private set; }
+
+        public ResourceDictionary Resources { get; private set; }
     }
 
     public class AppTheme
@@ -31,8 +38,12 @@ namespace MahApps.Metro
     {
         private static readonly Dictionary<Application, Tuple<AppTheme, Accent>> styles = new Dictionary<Application, Tuple<AppTheme, Accent>>();
 
-        public static List<Accent> Accents { get; } = new[] { "Red", "Green", "Blue", "Purple", "Orange", "Teal", "Steel" }
-            .Select(n => new Accent(n)).ToList();
+        public static List<Accent> Accents { get; } = new List<Accent>
+        {
+            new Accent("Red", Colors.Red), new Accent("Green", Colors.Green), new Accent("Blue", Colors.Blue),
+            new Accent("Purple", Colors.Purple), new Accent("Orange", Colors.Orange), new Accent("Teal", Colors.Teal),
+            new Accent("Steel", Colors.SlateGray),
+        };
 
         public static Accent GetAccent(string name)
         {

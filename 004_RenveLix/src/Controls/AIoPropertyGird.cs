@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Windows;
-using System.Windows.Interactivity;
 using LanguageSetting;
 using Xceed.Wpf.Toolkit.PropertyGrid;
-using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 
 namespace RenveLix.Controls
 {

@@ -32,7 +32,7 @@ namespace RenveLix.Controls
                     Path = new PropertyPath("InputBit"),
                     Mode = System.Windows.Data.BindingMode.OneWay
                 };
-                if (selectValue.Equals("Hex"))
+                if (selectValue.Equals("Oct"))
                     binding.Converter = new OCTFormatConverter();
                 else if (selectValue.Equals("Dec"))
                     binding.Converter = new DecimalFormatConverter();
@@ -64,7 +64,7 @@ namespace RenveLix.Controls
                     Path = new PropertyPath("OutputBit"),
                     Mode = System.Windows.Data.BindingMode.OneWay
                 };
-                if (selectValue.Equals("Hex"))
+                if (selectValue.Equals("Oct"))
                     binding.Converter = new OCTFormatConverter();
                 else if (selectValue.Equals("Dec"))
                     binding.Converter = new DecimalFormatConverter();
@@ -92,7 +92,7 @@ namespace RenveLix.Controls
                     Path = new PropertyPath("InputWord"),
                     Mode = System.Windows.Data.BindingMode.OneWay
                 };
-                if (selectValue.Equals("Hex"))
+                if (selectValue.Equals("Oct"))
                     binding.Converter = new OCTFormatConverter();
                 else if (selectValue.Equals("Dec"))
                     binding.Converter = new DecimalFormatConverter();
@@ -120,7 +120,7 @@ namespace RenveLix.Controls
                     Path = new PropertyPath("OutputWord"),
                     Mode = System.Windows.Data.BindingMode.OneWay
                 };
-                if (selectValue.Equals("Hex"))
+                if (selectValue.Equals("Oct"))
                     binding.Converter = new OCTFormatConverter();
                 else if (selectValue.Equals("Dec"))
                     binding.Converter = new DecimalFormatConverter();

@@ -29,11 +29,11 @@ namespace RenveLix.Controls
             {
                 var header = this.InputHeader;
 
-                // The path stays on the hex property for every choice; only the converter changes
-                // how the value is shown.
+                // The path stays on the address property for every choice; only the converter
+                // changes how the value is shown.
                 var binding = new Binding()
                 {
-                    Path = new PropertyPath(nameof(AddressModel.InputHex)),
+                    Path = new PropertyPath(nameof(AddressItem.InputBit)),
                     Mode = System.Windows.Data.BindingMode.OneWay,
 
                 };
@@ -63,7 +63,7 @@ namespace RenveLix.Controls
 
                 var binding = new Binding()
                 {
-                    Path = new PropertyPath(nameof(AddressModel.OutputHex)),
+                    Path = new PropertyPath(nameof(AddressItem.OutputBit)),
                     Mode = System.Windows.Data.BindingMode.OneWay,
 
                 };
@@ -90,7 +90,7 @@ namespace RenveLix.Controls
 
                 var binding = new Binding()
                 {
-                    Path = new PropertyPath(nameof(AddressModel.IwHex)),
+                    Path = new PropertyPath(nameof(AddressItem.InputWord)),
                     Mode = System.Windows.Data.BindingMode.OneWay,
 
                 };
@@ -116,7 +116,7 @@ namespace RenveLix.Controls
 
                 var binding = new Binding()
                 {
-                    Path = new PropertyPath(nameof(AddressModel.OwHex)),
+                    Path = new PropertyPath(nameof(AddressItem.OutputWord)),
                     Mode = System.Windows.Data.BindingMode.OneWay,
 
                 };

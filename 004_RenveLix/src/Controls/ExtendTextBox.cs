@@ -1,4 +1,4 @@
-using RenveLix.Model;
+using GSDPro;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -18,10 +18,7 @@ using Point = System.Windows.Point;
 using Path = System.IO.Path;
 using RenveLix.ViewModel;
 using System.Windows.Controls.Primitives;
-using System.Windows.Interactivity;
-using Blade_IO;
 using CnifLibX;
-using GSD.IO;
 using Microsoft.Win32;
 using Window = System.Windows.Window;
 

@@ -20,10 +20,7 @@ using Path = System.IO.Path;
 using RenveLix.ViewModel;
 using RenveLix.Model;
 using System.Windows.Controls.Primitives;
-using System.Windows.Interactivity;
-using Blade_IO;
 using CnifLibX;
-using GSD.IO;
 using Microsoft.Win32;
 using Window = System.Windows.Window;
 

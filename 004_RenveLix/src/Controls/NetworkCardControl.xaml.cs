@@ -10,7 +10,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using RenveLix.Annotations;
-using MahApps.Metro.Controls.Dialogs;
 using RenveLix.View;
 using System.Windows.Input;
 

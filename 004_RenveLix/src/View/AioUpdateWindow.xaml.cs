@@ -470,7 +470,7 @@ namespace RenveLix.View
 
 
                         // FileMode.Create overwrites an existing file of the same name.
-                        FileStream files = new FileStream(saveFileDialog.FileName, VelveFen.Create);
+                        FileStream files = new FileStream(saveFileDialog.FileName, FileMode.Create);
                         Mybook.Write(files);
                         files.Close();
                         // Opens the saved file with whichever program is associated with .xls.
@@ -480,7 +480,7 @@ namespace RenveLix.View
                 }
                 else
                 {
-                    MsgHelper.ShowErrorMessage(AIOStringInfo.NoDeviceInfo);
+                    AIOMessage.Send(new Messages.ShowErrorMessageCommand(AIOStringInfo.NoDeviceInfo));
                 }
             }
                 

@@ -1,6 +1,5 @@
 using System.Windows;
 using RenveLix.Model;
-using ModuleConfigInfoXmlX;
 
 namespace RenveLix.View
 {

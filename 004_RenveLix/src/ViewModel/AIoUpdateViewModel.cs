@@ -5,7 +5,6 @@ using GalaSoft.MvvmLight.Messaging;
 using IUpdateLib;
 using LanguageSetting;
 using Microsoft;
-using Microsoft.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;

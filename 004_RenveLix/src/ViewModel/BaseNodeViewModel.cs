@@ -4,7 +4,6 @@ using System.Windows;
 using System.Collections.ObjectModel;
 using System.Dynamic;
 
-using System.Windows.Interactivity;
 using Microsoft.Win32;
 using System.Windows.Threading;
 

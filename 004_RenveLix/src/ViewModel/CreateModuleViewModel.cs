@@ -11,7 +11,6 @@ using RenveLix.Model;
 using LanguageSetting;
 using RenveLix.Tools;
 using GSDPro;
-using System.Windows.Interactivity;
 
 namespace RenveLix.ViewModel
 {

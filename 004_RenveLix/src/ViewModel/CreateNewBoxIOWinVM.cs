@@ -6,8 +6,6 @@ using RenveLix.Messages;
 using RenveLix.ViewModel.DockingManagerVMModules;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using IPconnection;
-using Module_IOP.DevModule;
 
 namespace RenveLix.ViewModel
 {

@@ -8,15 +8,11 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GSDPro;
 using LanguageSetting;
-using RenveLix.Manager;
 using RenveLix.Model;
 using RenveLix.Tools;
 using RenveLix.ViewModel;
 using Microsoft.Win32;
 using GalaSoft.MvvmLight.Messaging;
-using VDFCNF;
-using RenveLix.Messager;
-using RenveLix.Pconn;
 using System.Windows;
 using CnifLibX;
 namespace RenveLix.ViewModel

@@ -11,6 +11,7 @@ using Microsoft.Win32;
 using System.Linq;
 using CnifLibX;
 using CnifLibX.Tools;
+using BoxPconn.Tools;
 using System.Management;
 using System.Reflection;
 
@@ -27,6 +28,14 @@ namespace RenveLix.ViewModel
         #region 静态变量
         #endregion
         #region 私有字段
+        private DockingManagerVMModules.AioNodeViewModel pf;
+        private ObservableCollection<MenuItemBase> ph;
+        private DockingManagerVMModules.AioNodeViewModel pi;
+        private ObservableCollection<DockingManagerVMModules.AioNodeViewModel> pj;
+        private ObservableCollection<MenuItemBase> pk;
+        private LogMessagesViewModel pl;
+        private DockingManagerVMModules.ToolMenuViewModel pm;
+        private RelayCommand<RoutedPropertyChangedEventArgs<object>> pn;
         #endregion
 
         #region 构造器
@@ -564,7 +573,7 @@ namespace RenveLix.ViewModel
                         AioBoxProfileProjectCommboard commboard = new AioBoxProfileProjectCommboard()
                         {
                             Name = cb.CommBoard.DisplayName,
-                            ModuleId = "" + cb.CommBoard.ModuleID.ToString(""),
+                            ModuleId = "0x" + cb.CommBoard.ModuleID.ToString("X8"),
                             PortName = cb.CommBoard.PortName,
                             IPAddress = cb.CommBoard.IPAddress,
                             InterfaceType = cb.CommBoard.SelectInterface.ToString(),
@@ -575,7 +584,7 @@ namespace RenveLix.ViewModel
                             AioBoxProfileProjectModule modulel = new AioBoxProfileProjectModule()
                             {
                                 Configs = ByteToolsHelper.ByteArrayToHexString(modul.VirtualSubmoduleItem.ConfigDatas),
-                                ModuleId = "" + modul.ModuleID.ToString(""),
+                                ModuleId = "0x" + modul.ModuleID.ToString("X8"),
                                 Name = modul.DisplayName
                             };
                             foreach (var ch in modul.SubModules)

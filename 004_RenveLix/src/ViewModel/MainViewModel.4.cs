@@ -8,10 +8,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using RenveLix.Messages;
 using RenveLix.Model;
+using RenveLix.TextInfoResource;
 using RenveLix.Tools;
 using RenveLix.View;
 using RenveLix.ViewModel.DockingManagerVMModules;
 using CnifLibX.Tools;
+using BoxPconn.Tools;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using GSDPro;
@@ -34,7 +36,7 @@ namespace RenveLix.ViewModel
                     // cancels the load and leaves the projects it has not yet closed open.
                     while (ProjectList.Count>0)//关闭以打开工程
                     {
-                        if (!ProjectList[0].DoCloseProject())
+                        if (!((ProjectsManager)ProjectList[0]).DoCloseProject())
                         {
                             // Projects closed before this point stay closed, and nothing is
                             // loaded.
@@ -229,7 +231,7 @@ namespace RenveLix.ViewModel
         {
             try
             {
-                bool isch = GloableConfigManager.Instance.CurrentLanguage.ToLower().Equals("zh");
+                bool isch = GloableConfigManager.Instance.CurrentLanguage.ToLower().Equals("cn");
 
                 ScanDeviceViewModel vmodel = new ScanDeviceViewModel() { isCh = isch };
                 ScanDeviceView view = new ScanDeviceView(isch);
@@ -439,6 +441,11 @@ namespace RenveLix.ViewModel
         {
             MainViewModel _mainViewModel;
 
+            public NewProject(MainViewModel mainViewModel) : base("NewProject", AIOStringInfo.New_Project, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
+
             /// <summary>
             /// Opens the new-project dialog bound back to the owning view model.
             /// </summary>
@@ -453,6 +460,11 @@ namespace RenveLix.ViewModel
         public class OpenProgect : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public OpenProgect(MainViewModel mainViewModel) : base("OpenProject", MainText.MainMenu_OpenProject, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 _mainViewModel.OpenProject();
@@ -463,6 +475,11 @@ namespace RenveLix.ViewModel
         public class SaveAllProgect : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public SaveAllProgect(MainViewModel mainViewModel) : base("SaveProject", AIOStringInfo.SaveProject, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 _mainViewModel.SaveProject();
@@ -473,6 +490,11 @@ namespace RenveLix.ViewModel
         public class SaveProgectAs : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public SaveProgectAs(MainViewModel mainViewModel) : base("SaveProjectAs", MainText.MainMenuSaveAsProject, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 _mainViewModel.SaveAsProject();
@@ -483,6 +505,11 @@ namespace RenveLix.ViewModel
         public class FirmwareUpdate : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public FirmwareUpdate(MainViewModel mainViewModel) : base("Update", AIOStringInfo.MainMenuOnlineUpdate, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
             /// <summary>
             /// Fills the update window with the connection of the board that owns the current
             /// selection, whatever tree level is selected. With another selection, the fields stay
@@ -530,9 +557,14 @@ namespace RenveLix.ViewModel
         public class SoftwearConfig : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public SoftwearConfig(MainViewModel mainViewModel) : base("Settings", MainText.MainMenuConfig, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
-                var view = new ConfigWindow() { };
+                var view = new ConfigWindow() { DataContext = new GloableConfigViewModel() };
                 AIOMessage.Send(new ShowDialogWindowCommand(view));
             }
         }
@@ -540,6 +572,11 @@ namespace RenveLix.ViewModel
         public class About : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public About(MainViewModel mainViewModel) : base("About", MainText.About, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 var view = new AboutWindow();
@@ -550,6 +587,11 @@ namespace RenveLix.ViewModel
         public partial class ExceptHelp : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public ExceptHelp(MainViewModel mainViewModel) : base("ExceptHelp", MainText.MainMenuHelpQuestion, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
         }
 
        

@@ -1,13 +1,12 @@
 using System;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using Blade_IO_UpdateCore;
 using LanguageSetting;
 using RenveLix.ViewModel.DockingManagerVMModules;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using RenveLix.Messages;
-using RenveLix.Request;
+using RenveLix.TextInfoResource;
 using RenveLix.Tools;
 using System.IO;
 using System.Windows;
@@ -16,9 +15,7 @@ using System.Management;
 using RenveLix.Model;
 using System.ComponentModel.Design;
 using GalaSoft.MvvmLight.Messaging;
-using RenveLix.Module;
 using RenveLix.View;
-using Logger;
 using Microsoft;
 using Microsoft.Win32;
 
@@ -49,6 +46,11 @@ namespace RenveLix.ViewModel
         public class UsingHelp : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public UsingHelp(MainViewModel mainViewModel) : base("Help", MainText.MainMenuHelp, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 _mainViewModel.ShowUserHelpClick();
@@ -57,6 +59,11 @@ namespace RenveLix.ViewModel
         public class HardwareHelp : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public HardwareHelp(MainViewModel mainViewModel) : base("Help", MainText.MainMenuHelp, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 _mainViewModel.ShowHardwareManualClick();
@@ -65,6 +72,11 @@ namespace RenveLix.ViewModel
         public class Scan : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public Scan(MainViewModel mainViewModel) : base("Scan", AIOStringInfo.SearchDevice, true)
+            {
+                _mainViewModel = mainViewModel;
+            }
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 _mainViewModel.ScanDevice();
@@ -74,6 +86,11 @@ namespace RenveLix.ViewModel
         public class Paste : ToolMenuButtonModel
         {
             MainViewModel _mainViewModel;
+
+            public Paste(MainViewModel mainViewModel, bool enable) : base("Paste", AIOStringInfo.Paste, enable)
+            {
+                _mainViewModel = mainViewModel;
+            }
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 _mainViewModel.DoPaste();

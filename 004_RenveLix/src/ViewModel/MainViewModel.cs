@@ -9,14 +9,10 @@ using RenveLix.Tools;
 using RenveLix.TextInfoResource;
 using RenveLix.View;
 using RenveLix.ViewModel.DockingManagerVMModules;
-using GUtil.ConnTest;
 using GalaSoft.MvvmLight;
 using RenveLix.Model;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Command;
-using DraneTor.View;
-using Microsoft.Threading.Tasks;
-using RenveLix.HWIF;
 using System.Runtime.CompilerServices;
 using System.Timers;
 
@@ -162,7 +158,7 @@ namespace RenveLix.ViewModel
                 // Each entry is cast with "as" and used without a null check, so every item in
                 // ProjectList must be a ProjectsManager or this throws.
                 ProjectsManager device = project as ProjectsManager;
-                device.UpdataMenu();
+                device.UpdataMenu("");
             }
         }
         #region 菜单相关
@@ -197,12 +193,12 @@ namespace RenveLix.ViewModel
             // menu order stays fixed.
             menuEdit.Visiable = false;
             MenuItemBase M2i1 = menuEdit.AddChildMenuItem(MainText.MainMenu_EditAdd);
-            M2i1.AddChildMenuItem(MainText.MainMenu_EditAddModule, "Images/AddNetScanner.png", () => { luoTuRootViewModel.AddNetScanner(); });
+            M2i1.AddChildMenuItem(MainText.MainMenu_EditAddModule, "Images/AddNetScanner.png", () => { ScanDevice(); });
             #endregion
 
             #region 工具菜单
             var menutool = new MenuItemBase(MainText.MainMenuTool);
-            menutool.AddChildMenuItem(LanguageSetting.AIOStringInfo.SearchDevice, "Images/searchdevice.ico", () => { ScanTool.Execute(); });
+            menutool.AddChildMenuItem(LanguageSetting.AIOStringInfo.SearchDevice, "Images/searchdevice.ico", () => { scanTool.Execute(); });
             menutool.AddChildMenuItem(MainText.MainMenuOnlineUpdate, "Images/Update.png", () => { firmwareUpdate.Execute(); });
 
             #endregion
@@ -512,22 +508,22 @@ namespace RenveLix.ViewModel
                 if (CurrentSelected is ProjectsManager)
                 {
                     ProjectsManager device = CurrentSelected as ProjectsManager;
-                    device.UpdataMenu();
+                    device.UpdataMenu("");
                 }
                 else if (CurrentSelected is CommBoardViewModel)
                 {
                     CommBoardViewModel device = CurrentSelected as CommBoardViewModel;
-                    device.UpdataMenu();
+                    device.UpdataMenu("");
                 }
                 else if(CurrentSelected is ModuleViewModel)
                 {
                     ModuleViewModel device = CurrentSelected as ModuleViewModel;
-                    device.UpdataMenu();
+                    device.UpdataMenu("");
                 }
                 else if(CurrentSelected is SubmoduleViewModel)
                 {
                     SubmoduleViewModel device = CurrentSelected as SubmoduleViewModel;
-                    device.UpdataMenu();
+                    device.UpdataMenu("");
                 }
             }
             else

@@ -1,6 +1,7 @@
-using RenveLix.Tools;
+using BoxPconn.Tools;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
+using JaltaRix.ViewModel;
 using LanguageSetting;
 using System;
 using System.Collections.Generic;
@@ -31,7 +32,7 @@ namespace RenveLix.ViewModel
             // The checksum is computed over the five header bytes and appended, so the broadcast
             // request is header followed by its CRC; the header must not change after this line or
             // the checksum no longer matches.
-            ScanCommandBytes = (new List<byte>(ScanCommandBytes).Concat(CRC.GetCRC(ScanCommandBytes))).ToArray();
+            ScanCommandBytes = (new List<byte>(ScanCommandBytes).Concat(CRC.CRC16(ScanCommandBytes))).ToArray();
         }
 
         #endregion Constructor
@@ -199,7 +200,7 @@ namespace RenveLix.ViewModel
                 {
                     try
                     {
-                        ScanInfo scanInfo = new ScanInfo(this);
+                        ScanInfo scanInfo = new ScanInfo(new ScanDeviceViewModel());
                         scanInfo.Datas = bytes;
                         ScanInfos.Add(scanInfo);
                         i++;

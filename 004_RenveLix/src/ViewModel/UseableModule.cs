@@ -17,7 +17,7 @@ namespace RenveLix.ViewModel
             {
                 //没有确认的配置模块需要区别展示
                 Icon = Properties.Resources.None2;
-                FontColor = System.Windows.Media.Brushes.DimGray;
+                FontColor = "#FF696969";
             }
             else
             {

@@ -21,7 +21,7 @@ namespace RenveLix.View.DockingManagerVMViews
             InitializeComponent();
             // Registering with this instance as recipient lets the finalizer remove every
             // registration for it in one call.
-            Messenger.Default.Register(this, LanguageSetting.RenveLixVMNotify.ImageViewVMPropertyUpdate, OnImageVMPropertyUpdate);
+            Messenger.Default.Register<ImageViewModel>(this, LanguageSetting.RenveLixVMNotify.ImageViewVMPropertyUpdate, OnImageVMPropertyUpdate);
         }
 
         ~ImageView()

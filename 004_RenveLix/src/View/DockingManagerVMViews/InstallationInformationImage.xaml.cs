@@ -7,8 +7,6 @@ using RenveLix.Model;
 using RenveLix.ViewModel.DockingManagerVMModules;
 using GalaSoft.MvvmLight.Messaging;
 using LanguageSetting;
-using Modules;
-using OptionData;
 
 namespace RenveLix.View.DockingManagerVMViews
 {

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using RenveLix.Model;
 using CnifLibX;
-using ModuleConfigInfoXmlX;
 
 namespace RenveLix.View.ModuleSearchPage
 {

@@ -1,6 +1,5 @@
 using RenveLix.Model;
 using RenveLix.View;
-using CommLib;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -11,7 +10,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Forms;
-using Xceed.Wpf.AvalonDock.Layout;
 using MessageBox = System.Windows.MessageBox;
 
 namespace RenveLix.ViewModel.DockingManagerVMModules

@@ -4,8 +4,7 @@ using System.Collections.Generic;
 
 namespace RenveLix.ViewModel.DockingManagerVMModules
 {
-	[LoggerSource(ClassName = "Commboard")]
-    public class CommBoardViewModel : AioNodeViewModel
+    public partial class CommBoardViewModel : AioNodeViewModel
     {
 		[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public Dictionary<string, List<string>> getDataDic14xx(int cnt14xx, Dictionary<string, List<string>> dataDic14xx, ref int oriCnt14xx)

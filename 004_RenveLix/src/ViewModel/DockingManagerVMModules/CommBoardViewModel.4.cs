@@ -1,5 +1,4 @@
 using RenveLix.Model;
-using RenveLix.Utility.Controls;
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;

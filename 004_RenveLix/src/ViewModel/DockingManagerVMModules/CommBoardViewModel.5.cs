@@ -1,6 +1,5 @@
 using RenveLix.Messages;
 using RenveLix.Model;
-using Microsoft.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -21,14 +20,6 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             Image.OnlineModuleInfo = new OnlineModuleInfo(CommBoard.BladeIOFunctionData, CommBoard.BladeIOBasicInfoData);
             RaisePropertyChanged(btFy13pd5uf4WC4h18.kgbOBx7BanbFa22Hp9.ol99ukmDA(13042));
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public async void Offline()
-        {
-            await CommBoard.OfflineAsync();
-            // Runs only after OfflineAsync completes without throwing, so the state change is
-            // never reported for a failed disconnect.
-            CommBoard.OnlineStateChanged("Offline");
-        }
 
         /// <summary>
         /// Each menu-button class forwards to the owning view model held in _commBoardViewModel;
@@ -37,6 +28,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class ModuleConfig : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public ModuleConfig(CommBoardViewModel commBoardViewModel, bool enable) : base("ModuleConfig", LanguageSetting.AIOStringInfo.CommBoardCMD_AddModule, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -52,6 +48,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class OnlineTool : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public OnlineTool(CommBoardViewModel commBoardViewModel, bool enable) : base("Online", LanguageSetting.AIOStringInfo.Online, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override  async void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -69,6 +70,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class OfflineTool : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public OfflineTool(CommBoardViewModel commBoardViewModel, bool enable) : base("Offline", LanguageSetting.AIOStringInfo.CommboardDisConnect, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override  void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -89,6 +95,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class Upload : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public Upload(CommBoardViewModel commBoardViewModel, bool enable) : base("Upload", LanguageSetting.AIOStringInfo.CommboardUploadConfig, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override async void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -109,6 +120,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class Download : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public Download(CommBoardViewModel commBoardViewModel, bool enable) : base("Download", LanguageSetting.AIOStringInfo.CommboardDownloadConfig, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             int downNum = 0;
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override async void MenuButtonUp_Do(object sender, MouseEventArgs e)
@@ -154,6 +170,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class Delete : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public Delete(CommBoardViewModel commBoardViewModel, bool enable) : base("Delete", LanguageSetting.AIOStringInfo.CommboardDelete, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -164,10 +185,15 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class Rename : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public Rename(CommBoardViewModel commBoardViewModel, bool enable) : base("Rename", LanguageSetting.AIOStringInfo.Rename, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
-                AIOMessage.Send<RenveLix.Messages.IRenameable>((CommandBase<RenveLix.Messages.IRenameable>)new RenveLix.Messages.RenameCommand((RenveLix.Messages.IRenameable)_commBoardViewModel.CommBoard));
+                AIOMessage.Send<IRenameable>((CommandBase<IRenameable>)new RenveLix.Messages.RenameCommand((IRenameable)_commBoardViewModel.CommBoard));
                 _commBoardViewModel.Logger.Info(_commBoardViewModel.NodeName, LanguageSetting.AIOStringInfo.Rename);
             }
         }
@@ -175,6 +201,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class Copy : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public Copy(CommBoardViewModel commBoardViewModel, bool enable) : base("Copy", LanguageSetting.AIOStringInfo.Copy, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -187,6 +218,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class Paste : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public Paste(CommBoardViewModel commBoardViewModel, bool enable) : base("Paste", LanguageSetting.AIOStringInfo.Paste, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -196,6 +232,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class Up : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public Up(CommBoardViewModel commBoardViewModel, bool enable) : base("Up", LanguageSetting.AIOStringInfo.Up, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -205,6 +246,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class Down : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public Down(CommBoardViewModel commBoardViewModel, bool enable) : base("Down", LanguageSetting.AIOStringInfo.Down, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -215,6 +261,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class ExportMap : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public ExportMap(CommBoardViewModel commBoardViewModel, bool enable) : base("ExportMap", LanguageSetting.AIOStringInfo.SaveMap, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -225,6 +276,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class ExportEDS : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public ExportEDS(CommBoardViewModel commBoardViewModel, bool enable) : base("ExportEDS", LanguageSetting.AIOStringInfo.ExportEDS, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -236,6 +292,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class ExportDocument : ToolMenuButtonModel
         {
             CommBoardViewModel _commBoardViewModel;
+
+            public ExportDocument(CommBoardViewModel commBoardViewModel, bool enable) : base("ExportDocument", LanguageSetting.AIOStringInfo.ExportDocument, enable)
+            {
+                _commBoardViewModel = commBoardViewModel;
+            }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -283,7 +344,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void ExecuteUploadValue()
         {
-            await UploadValue();
+            await CommBoard.UploadAllParamsAsync();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ExecuteDelete()

@@ -1,22 +1,10 @@
 using System;
 using System.Windows;
-using AIOSignal;
 using GalaSoft.MvvmLight.Command;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using GSDPro;
 using LanguageSetting;
-using RenveLix.Model.CommBoardModules;
-using DraneTor.View;
-using RenveLix.Asm;
-using RenveLix.zh_CN.Localization;
-using DraneTor.Model.CommBoardModules;
-using DraneTor.ViewModel.Controls;
-using DraneTor.ViewModel;
-using DraneTor.Messages;
-using DraneTor.Algorithm;
-using AIOControl.Core.Usbpath;
-using DraneTor.LogConfig;
 using System.Timers;
 
 namespace RenveLix.ViewModel.DockingManagerVMModules
@@ -81,7 +69,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                 Logger.Warning(NodeName, ex.Message);
             }
         }
-        private async void Offline()
+        public async void Offline()
         {
             try
             {

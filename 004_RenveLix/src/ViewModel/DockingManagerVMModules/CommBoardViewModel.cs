@@ -532,19 +532,19 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         private int _inTimer;
 
         /// <summary>
-        /// Reacts to model changes: a new device access point rebuilds the module tree and the
-        /// picture, while identity and connection fields refresh the displayed name and item
+        /// Reacts to model changes: a change of the modules rebuilds the module tree and the
+        /// picture, while the name and connection fields refresh the displayed name and item
         /// addresses.
         /// </summary>
         private void CommBoard_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             switch (e.PropertyName)
             {
-                case "deviceAccessPointItem":
+                case "Modules":
                     RefreshChild();
                     UpdateInstallationInfo();
                     break;
-                case "ModuleInfo":
+                case "DisplayName":
                 case "SelectInterface":
                 case "PortName":
                 case "IPAddress":
@@ -689,7 +689,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                     {
                         ProcessAction(() =>
                         {
-                            CommBoard.AddModuleCMD(this);
+                            ExecuteModuleConfig();
                             RefreshChild();
                             ProjectsNode.UpdataToolMenu();
                             ProjectsNode.UpdataMenuItems();
@@ -707,18 +707,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                 {
                     try
                     {
-                        ProcessAction(() =>
-                        {
-                            if (CommBoard.OpenModule(out string errMsg))
-                            {
-                                Online();
-                                ProjectsNode.UpdataMenuItems();
-                            }
-                            else
-                            {
-                                Logger.Warning(CommBoard.DisplayName, errMsg);
-                            }
-                        });
+                        ProcessAction(TryOnline);
                     }
                     catch (Exception ex)
                     {
@@ -747,41 +736,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             _offlineMenu.Visiable = false;
 
             _upLoadParamMenu = AddMenuItem(LanguageSetting.AIOStringInfo.CommboardUploadConfig,
-                "Resources/Images/UploadParam.png", () =>
-                {
-                    try
-                    {
-                        ProcessAction(() =>
-                        {
-                            // If the configuration upload fails, ProcessAction handles the error
-                            // and the reload steps below do not run.
-                            CommBoard.UploadConfigParams();
-                            try
-                            {
-                                // Errors while reloading parameters are swallowed, so the success
-                                // message is sent only if every reload succeeds.
-                                foreach (var module in CommBoard.Modules)
-                                {
-                                    module.ReloadParams();
-                                    foreach (var subModule in module.SubModules)
-                                    {
-                                        subModule.ReloadParams();
-                                    }
-                                }
-                                Parameter.GenerateParameter();
-                                ProcessImage.GenerateProcessImage();
-                                GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<string>("UploadSuccess", "ParamSendToLog");
-                            }
-                            catch (Exception)
-                            {
-                            }
-                        });
-                    }
-                    catch (Exception ex)
-                    {
-                        Logger.Error(ex.Message, ex.Message);
-                    }
-                });
+                "Resources/Images/UploadParam.png", () => upload.Execute());
             _downLoadParamMenu = AddMenuItem(LanguageSetting.AIOStringInfo.CommboardDownloadConfig,
                 "Resources/Images/DownLoadParam.png", () =>
                 {
@@ -797,34 +752,8 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                 });
 
             _deleteMenu = AddMenuItem(LanguageSetting.AIOStringInfo.CommboardDelete, "Resources/Images/Delete.png",
-                () =>
-                {
-                    var solutionRoot = ((DockContentManager)((ProjectsManager)_projectsViewModel.Parent).Parent).SolutionNode;
-                    // If this project is the last one under its parent, the whole project is
-                    // deleted through the solution. Otherwise only this node is removed, and the
-                    // open views are closed and refreshed.
-                    if (_projectsViewModel.Parent.Children.Count <= 1)
-                    {
-                        solutionRoot.DeleteProject(_projectsViewModel);
-                    }
-                    else
-                    {
-                        _projectsViewModel.Parent.Children.Remove(_projectsViewModel);
-                        solutionRoot.ClosePropertyGrid();
-                        solutionRoot.CloseParameterTab();
-                        solutionRoot.CloseProcessTab();
-                        solutionRoot.CloseImage();
-                        solutionRoot.CloseAddressMap();
-                        solutionRoot.CloseDiagnosis();
-                        solutionRoot.SendToImage();
-                    }
-                });
-            _renameMenu = AddMenuItem(LanguageSetting.AIOStringInfo.Rename, "Resources/Images/Rename.png", () =>
-            {
-                CommBoard.IsRename = true;
-                IsEditable = true;
-                NodeName = CommBoard.DisplayName;
-            });
+                Dodelete);
+            _renameMenu = AddMenuItem(LanguageSetting.AIOStringInfo.Rename, "Resources/Images/Rename.png", ExecuteRename);
 
             //复制
             _copy = AddMenuItem(LanguageSetting.AIOStringInfo.Copy,
@@ -832,24 +761,15 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                 {
                     try
                     {
-                        // An online node cannot be copied. The copy is stored as a reference to
-                        // this view model under one shared application resource key, so it
-                        // replaces any earlier copy.
+                        // An online node cannot be copied. The copy is the selected node, kept by the
+                        // main view model (CopyNode), so it replaces any earlier copy.
                         if (IsOnline)
                         {
                             Logger.Warning(NodeName, AIOStringInfo.CopyErrorModuleOnline);
                         }
                         else
                         {
-                            const string key = "Copy";
-                            if (Application.Current.Resources.Contains(key))
-                            {
-                                Application.Current.Resources[key] = this;
-                            }
-                            else
-                            {
-                                Application.Current.Resources.Add(key, this);
-                            }
+                            ExecuteCopy();
                         }
                     }
                     catch (Exception ex)
@@ -860,13 +780,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 
             //粘贴
             _paste = AddMenuItem(LanguageSetting.AIOStringInfo.Paste,
-                "Resources/Images/Paste.png", () =>
-                {
-                    {
-                        // A coupler accepts no paste and only warns.
-                        Logger.Warning(NodeName, AIOStringInfo.PasteErrorCommBoard);
-                    }
-                });
+                "Resources/Images/Paste.png", DoPaste);
             _up = AddMenuItem(LanguageSetting.AIOStringInfo.Up,
                 "Resources/Images/Up.png", () =>
                 {
@@ -874,8 +788,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                     {
                         ProcessAction(() =>
                         {
-                            ProjectsNode.CommBoardUp(this);
-                            Parameter.GenerateParameter();
+                            DoUp();
                         });
 
                     }
@@ -891,8 +804,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                     {
                         ProcessAction(() =>
                         {
-                            ProjectsNode.CommBoardDown(this);
-                            Parameter.GenerateParameter();
+                            DoDown();
                         });
                     }
                     catch (Exception ex)
@@ -903,11 +815,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
              _exportMap = AddMenuItem(LanguageSetting.AIOStringInfo.SaveMap,
                  "Resources/Images/SaveMap.png", () =>
                  {
-                     ProcessAction(ExportToPictrue);
+                     ProcessAction(DoExportMap);
                  });
-            // The EDS export item exists only for the DeviceNet protocol. The name is compared
+            // The EDS export item exists only for the EtherNet/IP protocol. The name is compared
             // case-insensitively with ToLower, so Protocol must not be null.
-            if (Protocol.ToLower() == "devicenet")
+            if (Protocol.ToLower() == "ethernetip")
             {
                 _exportEDS = AddMenuItem(LanguageSetting.AIOStringInfo.ExportEDS,
                      "Resources/Images/ExportEDS.png", () =>
@@ -915,7 +827,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                         // EDS export needs an open connection.
                         if (CommBoard.IsOpened)
                         {
-                            GetEDSSaveFileName(out RefDevNet.DeviceNet_EDSFileInfo info, this);
+                            DoExportEDS();
                         }
                         else
                         { Logger.Warning(CommBoard.DisplayName, AIOStringInfo.ErrDeviceIsNotOpen); }
@@ -925,7 +837,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                 "Resources/Images/ExportExcel.png",
                 () =>
             {
-                ProcessAction(ExportToExcel);
+                ProcessAction(DoExportDocument);
             });
         }
         #endregion MenueItem

@@ -310,7 +310,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                     }
 
                     //存檔
-                    Stream fileStream = new FileStream(filePath, VelveFen.Create); //創建檔案流
+                    Stream fileStream = new FileStream(filePath, FileMode.Create); //創建檔案流
                     System.IO.BinaryWriter bw = new BinaryWriter(fileStream);
                     string edsString = "";
 

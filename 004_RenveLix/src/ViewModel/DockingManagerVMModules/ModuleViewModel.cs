@@ -5,7 +5,6 @@ using System.Linq;
 using RenveLix.Model;
 using System.Windows;
 using GalaSoft.MvvmLight.Command;
-using RenveLix.Common;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using System.Diagnostics;
@@ -856,6 +855,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private ModuleViewModel _moduleViewModel;
 
+            public ModuleConfig(ModuleViewModel moduleViewModel, bool enable) : base("ModuleConfig", LanguageSetting.AIOStringInfo.SubModuleManage, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
+
             public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
             {
                 _moduleViewModel.SubmoduleConfig();
@@ -869,6 +873,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public partial class Upload : ToolMenuButtonModel
         {
             private ModuleViewModel _moduleViewModel;
+
+            public Upload(ModuleViewModel moduleViewModel, bool enable) : base("Upload", LanguageSetting.AIOStringInfo.ModuleUploadConfig, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
             
             public async override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
             {
@@ -890,6 +899,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public partial class Download : ToolMenuButtonModel
         {
             private ModuleViewModel _moduleViewModel;
+
+            public Download(ModuleViewModel moduleViewModel, bool enable) : base("Download", LanguageSetting.AIOStringInfo.ModuleDownloadConfig, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
             /// <summary>
             /// 0 means idle and 1 means a download is running.
             /// </summary>
@@ -924,6 +938,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private ModuleViewModel _moduleViewModel;
 
+            public Rename(ModuleViewModel moduleViewModel, bool enable) : base("Rename", LanguageSetting.AIOStringInfo.Rename, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
+
             public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
             {
                 AIOMessage.Send(new RenveLix.Messages.RenameCommand(_moduleViewModel._module));
@@ -934,6 +953,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private ModuleViewModel _moduleViewModel;
 
+            public Delete(ModuleViewModel moduleViewModel, bool enable) : base("Delete", LanguageSetting.AIOStringInfo.CommboardDelete, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
+
             public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
             {
                 _moduleViewModel.Dodelete();
@@ -943,6 +967,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public partial class Copy : ToolMenuButtonModel
         {
             private ModuleViewModel _moduleViewModel;
+
+            public Copy(ModuleViewModel moduleViewModel, bool enable) : base("Copy", LanguageSetting.AIOStringInfo.Copy, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
 
             public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
             {
@@ -955,6 +984,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private ModuleViewModel _moduleViewModel;
 
+            public Paste(ModuleViewModel moduleViewModel, bool enable) : base("Paste", LanguageSetting.AIOStringInfo.Paste, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
+
             public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
             {
                 _moduleViewModel.DoPaste();
@@ -964,6 +998,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public partial class Up : ToolMenuButtonModel
         {
             private ModuleViewModel _moduleViewModel;
+
+            public Up(ModuleViewModel moduleViewModel, bool enable) : base("Up", LanguageSetting.AIOStringInfo.Up, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
 
             public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
             {
@@ -975,6 +1014,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private ModuleViewModel _moduleViewModel;
 
+            public Down(ModuleViewModel moduleViewModel, bool enable) : base("Down", LanguageSetting.AIOStringInfo.Down, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
+
             public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
             {
                 _moduleViewModel.DoDown();
@@ -984,6 +1028,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public partial class ExportMap : ToolMenuButtonModel
         {
             private ModuleViewModel _moduleViewModel;
+
+            public ExportMap(ModuleViewModel moduleViewModel, bool enable) : base("ExportMap", LanguageSetting.AIOStringInfo.SaveMap, enable)
+            {
+                _moduleViewModel = moduleViewModel;
+            }
 
             public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
             {

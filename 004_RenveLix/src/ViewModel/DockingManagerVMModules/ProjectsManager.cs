@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using BoxPconn.Model;
 using CnifLibX.Tools;
+using BoxPconn.Tools;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -70,6 +71,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class NewModule : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public NewModule(ProjectsManager projectsManager, bool enable) : base("NewModule", AIOStringInfo.NewBoxIo, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				_projectsManager.newBox();
@@ -78,6 +84,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class DeleteProject : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public DeleteProject(ProjectsManager projectsManager, bool enable) : base("CloseProject", MainText.MainMenu_CloseProject, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				_projectsManager.CloseProject();
@@ -87,6 +98,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class Upload : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public Upload(ProjectsManager projectsManager, bool enable) : base("Upload", MainText.MainMenu_UploadInfo, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				_projectsManager.UpLoadAsync();
@@ -95,6 +111,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class Rename : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public Rename(ProjectsManager projectsManager, bool enable) : base("Rename", AIOStringInfo.Rename, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				AIOMessage.Send<IRenameable>(new RenameCommand(_projectsManager));
@@ -103,6 +124,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class Save : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public Save(ProjectsManager projectsManager, bool enable) : base("SaveProject", AIOStringInfo.SaveTheProject, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				_projectsManager.DoSave();
@@ -111,6 +137,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class Copy : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public Copy(ProjectsManager projectsManager, bool enable) : base("Copy", AIOStringInfo.Copy, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				// Copy only broadcasts. The node that is copied is chosen by the receiver of
@@ -122,6 +153,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class Paste : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public Paste(ProjectsManager projectsManager, bool enable) : base("Paste", AIOStringInfo.Paste, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				_projectsManager.DoPaste();
@@ -130,6 +166,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class Up : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public Up(ProjectsManager projectsManager, bool enable) : base("Up", AIOStringInfo.Up, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				_projectsManager.DoUp();
@@ -138,6 +179,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class Down : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public Down(ProjectsManager projectsManager, bool enable) : base("Down", AIOStringInfo.Down, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				_projectsManager.DoDown();
@@ -147,6 +193,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 		public class ExportDocument : ToolMenuButtonModel
 		{
 			private ProjectsManager _projectsManager;
+
+			public ExportDocument(ProjectsManager projectsManager, bool enable) : base("ExportDocument", AIOStringInfo.ExportDocument, enable)
+			{
+				_projectsManager = projectsManager;
+			}
 			public override void MenuButtonUp_Do(object sender, System.Windows.Input.MouseEventArgs e)
 			{
 				_projectsManager.DoExportDocument();
@@ -163,10 +214,10 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 			Icon =	("/AIODisplayWin;component/Resources/project.png");
 
 			//创建机架托管信息
-			Messenger.Default.Register<AddNewCommboard>(this,
+			Messenger.Default.Register<CommBoardModel>(this, typeof(AddNewCommboard),
 				(action) =>
 				{
-					this.CreateModule(action.commBoard);
+					this.CreateModule(action);
 				});
 
 			IsExpanded = true;

@@ -1,6 +1,4 @@
 using RenveLix.Model;
-using BoxPconn.LogRecord;
-using DockingManagerVMModules;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using LanguageSetting;
@@ -179,7 +177,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             {
                 // Slot is the module slot and the sub-slot joined by a dot, for example module 3,
                 // sub-slot 2 gives "3.2".
-                return Submodule.Module.SlotNum + "." + Submodule.SlotNum;
+                return Submodule.ModuleModel.SlotNum + "." + Submodule.SlotNum;
             }
         }
 
@@ -200,7 +198,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             // This matches the property name as a literal string, so a rename on the model side
             // silently stops the refresh.
-            if (e.PropertyName.Equals("SubModuleItemItem"))
+            if (e.PropertyName.Equals("DisplayName"))
             {
                 RaisePropertyChanged(() => NodeName);
                 Image.AIoInfo.ModuleName = _submodule.DisplayName;
@@ -492,6 +490,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private SubmoduleViewModel _submoduleViewModel;
 
+            public Upload(SubmoduleViewModel submoduleViewModel, bool enable) : base("Upload", AIOStringInfo.ModuleUploadConfig, enable)
+            {
+                _submoduleViewModel = submoduleViewModel;
+            }
+
             /// <summary>
             /// With async void the caller cannot observe errors, so every exception is caught and
             /// logged here.
@@ -519,6 +522,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private SubmoduleViewModel _submoduleViewModel;
 
+            public Download(SubmoduleViewModel submoduleViewModel, bool enable) : base("Download", AIOStringInfo.ModuleDownloadConfig, enable)
+            {
+                _submoduleViewModel = submoduleViewModel;
+            }
+
             public async override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 try
@@ -542,6 +550,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private SubmoduleViewModel _submoduleViewModel;
 
+            public Rename(SubmoduleViewModel submoduleViewModel, bool enable) : base("Rename", AIOStringInfo.Rename, enable)
+            {
+                _submoduleViewModel = submoduleViewModel;
+            }
+
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 AIOMessage.Send(new RenveLix.Messages.RenameCommand(_submoduleViewModel._submodule));
@@ -551,6 +564,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class Delete : ToolMenuButtonModel
         {
             private SubmoduleViewModel _submoduleViewModel;
+
+            public Delete(SubmoduleViewModel submoduleViewModel, bool enable) : base("Delete", AIOStringInfo.CommboardDelete, enable)
+            {
+                _submoduleViewModel = submoduleViewModel;
+            }
 
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
@@ -568,6 +586,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private SubmoduleViewModel _submoduleViewModel;
 
+            public Copy(SubmoduleViewModel submoduleViewModel, bool enable) : base("Copy", AIOStringInfo.Copy, enable)
+            {
+                _submoduleViewModel = submoduleViewModel;
+            }
+
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 Messenger.Default.Send<string>("", "Copy");
@@ -583,6 +606,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private SubmoduleViewModel _submoduleViewModel;
 
+            public Up(SubmoduleViewModel submoduleViewModel, bool enable) : base("Up", AIOStringInfo.Up, enable)
+            {
+                _submoduleViewModel = submoduleViewModel;
+            }
+
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 _submoduleViewModel.DoUp();
@@ -597,6 +625,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             private SubmoduleViewModel _submoduleViewModel;
 
+            public Down(SubmoduleViewModel submoduleViewModel, bool enable) : base("Down", AIOStringInfo.Down, enable)
+            {
+                _submoduleViewModel = submoduleViewModel;
+            }
+
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
                 _submoduleViewModel.DoDown();
@@ -610,6 +643,11 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public class ExportMap : ToolMenuButtonModel
         {
             private SubmoduleViewModel _submoduleViewModel;
+
+            public ExportMap(SubmoduleViewModel submoduleViewModel, bool enable) : base("ExportMap", AIOStringInfo.SaveMap, enable)
+            {
+                _submoduleViewModel = submoduleViewModel;
+            }
 
             public override void MenuButtonUp_Do(object sender, MouseEventArgs e)
             {
