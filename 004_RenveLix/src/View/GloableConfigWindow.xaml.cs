@@ -12,9 +12,9 @@ namespace RenveLix.View {
             InitializeComponent();
             this.CmbLanguage.ItemsSource = GloableConfigManager.Instance.Languages;
             this.CmbLanguage.DisplayMemberPath = "LanguageName";
-            // SelectedValue holds the language tag, which is compared with CurrentLanguage, while
+            // SelectedValue holds the language code, which is compared with CurrentLanguage, while
             // the name is what is shown.
-            this.CmbLanguage.SelectedValuePath = "LanguageTag";
+            this.CmbLanguage.SelectedValuePath = "Language";
             this.CmbLanguage.SelectedValue = GloableConfigManager.Instance.CurrentLanguage;
             this.TbCnifPath.Text = GloableConfigManager.Instance.CnifPath;
             this.TbGsdPath.Text = GloableConfigManager.Instance.GsdFileName;

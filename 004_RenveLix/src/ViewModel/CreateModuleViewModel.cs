@@ -337,7 +337,7 @@ namespace RenveLix.ViewModel
             }
           #endregion
              CurrentSelectPowerModuleInfo = CurrentRV.ToString();
-             RaisePropertyChanged("SelectedPsuCurrent");
+             RaisePropertyChanged("CurrentSelectPowerModuleInfo");
         }
         void ModuleTreeAdded_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -1042,7 +1042,7 @@ namespace RenveLix.ViewModel
             set
             {
                 dialogResult = value;
-                RaisePropertyChanged("DialogOK");
+                RaisePropertyChanged("DialogResult");
             }
         }
         public class ModuleCategory

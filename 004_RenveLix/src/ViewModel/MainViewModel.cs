@@ -297,9 +297,9 @@ namespace RenveLix.ViewModel
             ToolMenuViewModel.toolMenuButtonModels.Add(exceptHelpTool);
             #region  更新当前软件支持模块配置文件
 
-            // Listeners registered under the "Preproject_show" token receive the rebuilt toolbar
+            // Listeners registered under the "ToolMenuUpdate" token receive the rebuilt toolbar
             // model; the token string must match the receiver's exactly.
-            Messenger.Default.Send<ToolMenuViewModel>(ToolMenuViewModel, "Preproject_show");
+            Messenger.Default.Send<ToolMenuViewModel>(ToolMenuViewModel, "ToolMenuUpdate");
 
             #endregion
 

@@ -17,7 +17,7 @@ namespace RenveLix.View.DockingManagerVMViews
     {
         /// <summary>
         /// The toolbar can be fed two ways: by binding this property, or by a messenger message
-        /// under the "MenuButtonsChangeObj" token. Both paths end in OnMenuButtonsVMPropertyUpdate.
+        /// under the "ToolMenuUpdate" token. Both paths end in OnMenuButtonsVMPropertyUpdate.
         /// </summary>
         public static readonly DependencyProperty MenuButtonsChangeObjectProperty = DependencyProperty.Register(
             "MenuButtonsChangeObject", typeof(ToolMenuViewModel), typeof(ToolMenuViewChange),
@@ -29,7 +29,7 @@ namespace RenveLix.View.DockingManagerVMViews
             // Registering in the constructor lets a view model push a new menu by message without
             // a binding.
             GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<ToolMenuViewModel>(
-                this, "MenuButtonsChangeObj", OnMenuButtonsVMPropertyUpdate);
+                this, "ToolMenuUpdate", OnMenuButtonsVMPropertyUpdate);
         }
 
         /// <summary>

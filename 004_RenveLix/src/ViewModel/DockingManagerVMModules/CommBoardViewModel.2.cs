@@ -138,12 +138,12 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                 ToolMenu.toolMenuButtonModels.Add(exportEDS);
             }
             ToolMenu.toolMenuButtonModels.Add(exportDocument);
-            this.RaisePropertyChanged("ToolMenuButtonModels");
+            this.RaisePropertyChanged("ToolMenu");
             // The toolbar is only broadcast when this node is selected, so an unselected board
             // does not replace the visible toolbar.
             if(this.IsSelected)
             {
-                Messenger.Default.Send(ToolMenu, "ToolMenus");
+                Messenger.Default.Send(ToolMenu, "ToolMenuUpdate");
             }
 
         }

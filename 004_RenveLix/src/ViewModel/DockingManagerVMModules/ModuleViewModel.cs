@@ -647,7 +647,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             RaisePropertyChanged("ToolMenu");
             if (IsSelected)
             {
-                Messenger.Default.Send(ToolMenu, "ToolMenuRefresh");
+                Messenger.Default.Send(ToolMenu, "ToolMenuUpdate");
             }
         }
         #endregion

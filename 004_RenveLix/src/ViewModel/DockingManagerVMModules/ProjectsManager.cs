@@ -416,7 +416,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 			// toolbar.
 			if (IsSelected)
 			{
-				Messenger.Default.Send<ToolMenuViewModel>(ToolMenu, "ToolMenu");
+				Messenger.Default.Send<ToolMenuViewModel>(ToolMenu, "ToolMenuUpdate");
 			}
 		}
 

@@ -350,7 +350,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             // shared toolbar view.
             if (IsSelected == true)
             {
-                Messenger.Default.Send(ToolMenu, "ToolMenu");
+                Messenger.Default.Send(ToolMenu, "ToolMenuUpdate");
             }
 
             RaisePropertyChanged("ToolMenu");
