@@ -486,7 +486,7 @@ namespace RenveLix.ViewModel
                 string name = System.AppDomain.CurrentDomain.BaseDirectory + @"Doc\" + GloableConfigManager.Instance.CurrentLanguage + @".pdf";
                 if (System.IO.File.Exists(name))
                 {
-                    System.Diagnostics.Process.Start(name);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(name) { UseShellExecute = true });
                 }
                 else
                 {

@@ -122,7 +122,9 @@ namespace RenveLix.ViewModel
                                 commBoard.CheckPower();
                             }
                             //确认所有坑爹的槽位可以被放置的模块
-                            for (int i = 0; i < commBoard.Modules.Count; i++)
+                            // A coupler the description does not know was not created (null) and
+                            // is skipped; CreateModule has logged it.
+                            for (int i = 0; commBoard != null && i < commBoard.Modules.Count; i++)
                             {
                                 if (!commBoard.CheckAllowModuleInSlot(commBoard.Modules[i].SlotNum, commBoard.Modules[i], false))
                                 {
@@ -202,7 +204,7 @@ namespace RenveLix.ViewModel
                         }
                         // Unlike the project branch, this loop runs for each board, and a failing
                         // slot stops the load before the project is added.
-                        for (int i = 0; i < commBoard.Modules.Count; i++)
+                        for (int i = 0; commBoard != null && i < commBoard.Modules.Count; i++)
                         {
                             if (!commBoard.CheckAllowModuleInSlot(commBoard.Modules[i].SlotNum, commBoard.Modules[i], false))
                             {

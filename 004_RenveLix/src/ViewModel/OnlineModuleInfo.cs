@@ -51,10 +51,7 @@ namespace RenveLix.ViewModel
             }
         }
 
-        /// <summary>
-        /// Reads SlotNum, so it always equals SlotNum.
-        /// </summary>
-        public uint SubSlotNum { get { return bladeIOFunctionData.SlotNum; } }
+        public uint SubSlotNum { get { return bladeIOFunctionData.SubSlotNum; } }
 
         public string SubModuleID
         {

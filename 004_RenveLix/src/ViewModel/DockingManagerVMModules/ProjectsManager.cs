@@ -256,6 +256,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 
 		public void UpdataMenu(string a)
         {
+			UpdataToolMenu();
 			UpdataMenuItems();
         }
 
