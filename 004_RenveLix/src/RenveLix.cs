@@ -1,9 +1,6 @@
 using System;
-using System.CodeDom.Compiler;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Windows;
 using RenveLix.Loggers;
 using CnifLibX;
@@ -220,7 +217,7 @@ namespace RenveLix
 		public const string MainShowMessage = "Main_ShowMessage";
 	}
 
-	public class App : Application
+	public partial class App : Application
 	{
 		protected override void OnStartup(StartupEventArgs e)
 		{
@@ -283,27 +280,5 @@ namespace RenveLix
 				}
 			}
 		}
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0"), MethodImpl(MethodImplOptions.NoInlining), DebuggerNonUserCode]
-		public void InitializeComponent()
-		{
-			if (this._contentLoaded)
-			{
-				return;
-			}
-			this._contentLoaded = true;
-			this.StartupUri = new Uri(Blade_IOuk.o6JuNofyzO9xWRhW36("　　　　　　　　　　", -8), UriKind.Relative);
-			Uri resourceLocator = new Uri(Blade_IOuk.o6JuNofyzO9xWRhW36("　　　　　　　　", -8), UriKind.Relative);
-			LoadComponent(this, resourceLocator);
-		}
-
-		[STAThread, MethodImpl(MethodImplOptions.NoInlining), GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-		public static void Main()
-		{
-			App app = new App();
-			app.InitializeComponent();
-			app.Run();
-		}
-
-		private bool _contentLoaded;
 	}
 }

@@ -96,9 +96,9 @@ namespace RenveLix.Controls
         {
             if (e.Text != "." & e.Text != " ")
             {
-                // Non-digit input returns unhandled, so the base input runs and the character is
-                // not filtered here.
-                if (Regex.IsMatch(e.Text, "[^0-9]"))
+                // Digit input returns unhandled, so the base input runs and the digit is inserted;
+                // any other character is rejected below.
+                if (Regex.IsMatch(e.Text, "[0-9]"))
                 {
                     OldTextM = Text;
                     return;

@@ -47,6 +47,10 @@ namespace RenveLix.Controls
             image.Source = it0;
             image.ToolTip = ItDeviceName;
             Child = image;
+            MouseLeftButtonDown += MouseLeftButtonDown_Pic;
+            MouseLeftButtonUp += MouseLeftButtonUp_Pic;
+            MouseEnter += MouseEnter_Pic;
+            MouseLeave += MouseLeave_Pic;
 
             BorderBrush = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.DarkGreen);//边框画刷
             // This second assignment replaces the DarkGreen brush, so the border is always gray.

@@ -41,9 +41,9 @@ namespace RenveLix.Controls
             string ExePath = System.AppDomain.CurrentDomain.BaseDirectory;
             image = new Image();
 
-            // Loads the icon from BaseDirectory\image\<PicNane>.png; the file must exist beside
-            // the executable.
-            string PicPath_Name = ExePath + "image\\" + toolMenuButtonModel.PicNane + ".png";
+            // Loads the icon from BaseDirectory\Images\Buttons\<PicNane>.png, where the toolbar
+            // views look for it; the file must exist beside the executable.
+            string PicPath_Name = ExePath + "Images\\Buttons\\" + toolMenuButtonModel.PicNane + ".png";
 
             BitmapImage it0 = new BitmapImage();
             it0.BeginInit();

@@ -128,7 +128,7 @@ namespace RenveLix.View
         {
             // Opens the configured website through the shell's default handler instead of the
             // Hyperlink's NavigateUri.
-            System.Diagnostics.Process.Start(TextInfoResource.CnifResource.Website);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(TextInfoResource.CnifResource.Website) { UseShellExecute = true });
         }
     }
 }

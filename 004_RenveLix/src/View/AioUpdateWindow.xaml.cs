@@ -474,7 +474,7 @@ namespace RenveLix.View
                         Mybook.Write(files);
                         files.Close();
                         // Opens the saved file with whichever program is associated with .xls.
-                        Process.Start(saveFileDialog.FileName);                
+                        Process.Start(new ProcessStartInfo(saveFileDialog.FileName) { UseShellExecute = true });                
                     }
 
                 }

@@ -39,7 +39,7 @@ namespace RenveLix.View
 
         private void BlogHl_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(AIOStringInfo.WebSite);
+            Process.Start(new ProcessStartInfo(AIOStringInfo.WebSite) { UseShellExecute = true });
         }
     }
 }

@@ -133,7 +133,7 @@ namespace RenveLix.View.DockingManagerVMViews
                         }
                         else
                         {
-                            var path = $@"{dir}\{mainPic}";
+                            var path = $@"{dir}\{mainPic.PicName}";
                             if (File.Exists(path))
                             {
                                 var child = new MyBorderImage(path, 199, mainPic.PicName);

@@ -92,8 +92,9 @@ namespace RenveLix.View.DockingManagerVMViews
             if (MenuViewModel.toolMenuButtonModels != null)
             {
                 StackPanel_Button.Children.Clear();
-                // Icons are loaded from a Resource folder beside the executable, by file name.
-                string basePath = AppDomain.CurrentDomain.BaseDirectory + "\\Resource\\";
+                // Icons are loaded from the Images\Buttons folder beside the executable, by file
+                // name, where MyMenuButton reads them too.
+                string basePath = AppDomain.CurrentDomain.BaseDirectory + "\\Images\\Buttons\\";
                 //logo
                 if (MenuViewModel.toolMenuButtonModels.Count > 0)
                 {
