@@ -159,7 +159,7 @@ namespace RenveLix.ViewModel
                     }
                     else
                     {
-                        ISheet sheet = wb.CreateSheet(StringHelper.MakeValidFileName(board.DisplayName, "-") + "-" + wb.NumberOfSheets);
+                        ISheet sheet = wb.CreateSheet((wb.NumberOfSheets + 1).ToString());
                         for (int r = 0; r < rows.Count; r++)
                         {
                             IRow row = sheet.CreateRow(r);
