@@ -11,7 +11,6 @@ using RenveLix.Model;
 using LanguageSetting;
 using RenveLix.Tools;
 using GSDPro;
-using System.Windows.Interactivity;
 
 namespace RenveLix.ViewModel
 {
@@ -338,7 +337,7 @@ namespace RenveLix.ViewModel
             }
           #endregion
              CurrentSelectPowerModuleInfo = CurrentRV.ToString();
-             RaisePropertyChanged("SelectedPsuCurrent");
+             RaisePropertyChanged("CurrentSelectPowerModuleInfo");
         }
         void ModuleTreeAdded_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
@@ -1043,7 +1042,7 @@ namespace RenveLix.ViewModel
             set
             {
                 dialogResult = value;
-                RaisePropertyChanged("DialogOK");
+                RaisePropertyChanged("DialogResult");
             }
         }
         public class ModuleCategory

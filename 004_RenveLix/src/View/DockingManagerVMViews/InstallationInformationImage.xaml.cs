@@ -7,8 +7,6 @@ using RenveLix.Model;
 using RenveLix.ViewModel.DockingManagerVMModules;
 using GalaSoft.MvvmLight.Messaging;
 using LanguageSetting;
-using Modules;
-using OptionData;
 
 namespace RenveLix.View.DockingManagerVMViews
 {
@@ -135,7 +133,7 @@ namespace RenveLix.View.DockingManagerVMViews
                         }
                         else
                         {
-                            var path = $@"{dir}\{mainPic}";
+                            var path = $@"{dir}\{mainPic.PicName}";
                             if (File.Exists(path))
                             {
                                 var child = new MyBorderImage(path, 199, mainPic.PicName);

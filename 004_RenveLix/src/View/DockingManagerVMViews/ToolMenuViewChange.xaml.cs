@@ -17,7 +17,7 @@ namespace RenveLix.View.DockingManagerVMViews
     {
         /// <summary>
         /// The toolbar can be fed two ways: by binding this property, or by a messenger message
-        /// under the "MenuButtonsChangeObj" token. Both paths end in OnMenuButtonsVMPropertyUpdate.
+        /// under the "ToolMenuUpdate" token. Both paths end in OnMenuButtonsVMPropertyUpdate.
         /// </summary>
         public static readonly DependencyProperty MenuButtonsChangeObjectProperty = DependencyProperty.Register(
             "MenuButtonsChangeObject", typeof(ToolMenuViewModel), typeof(ToolMenuViewChange),
@@ -29,7 +29,7 @@ namespace RenveLix.View.DockingManagerVMViews
             // Registering in the constructor lets a view model push a new menu by message without
             // a binding.
             GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<ToolMenuViewModel>(
-                this, "MenuButtonsChangeObj", OnMenuButtonsVMPropertyUpdate);
+                this, "ToolMenuUpdate", OnMenuButtonsVMPropertyUpdate);
         }
 
         /// <summary>
@@ -92,8 +92,9 @@ namespace RenveLix.View.DockingManagerVMViews
             if (MenuViewModel.toolMenuButtonModels != null)
             {
                 StackPanel_Button.Children.Clear();
-                // Icons are loaded from a Resource folder beside the executable, by file name.
-                string basePath = AppDomain.CurrentDomain.BaseDirectory + "\\Resource\\";
+                // Icons are loaded from the Images\Buttons folder beside the executable, by file
+                // name, where MyMenuButton reads them too.
+                string basePath = AppDomain.CurrentDomain.BaseDirectory + "\\Images\\Buttons\\";
                 //logo
                 if (MenuViewModel.toolMenuButtonModels.Count > 0)
                 {

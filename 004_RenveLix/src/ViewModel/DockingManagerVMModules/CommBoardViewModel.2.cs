@@ -1,6 +1,5 @@
 using RenveLix.Model;
 using RenveLix.View;
-using CommLib;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
@@ -11,7 +10,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Forms;
-using Xceed.Wpf.AvalonDock.Layout;
 using MessageBox = System.Windows.MessageBox;
 
 namespace RenveLix.ViewModel.DockingManagerVMModules
@@ -140,12 +138,12 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                 ToolMenu.toolMenuButtonModels.Add(exportEDS);
             }
             ToolMenu.toolMenuButtonModels.Add(exportDocument);
-            this.RaisePropertyChanged("ToolMenuButtonModels");
+            this.RaisePropertyChanged("ToolMenu");
             // The toolbar is only broadcast when this node is selected, so an unselected board
             // does not replace the visible toolbar.
             if(this.IsSelected)
             {
-                Messenger.Default.Send(ToolMenu, "ToolMenus");
+                Messenger.Default.Send(ToolMenu, "ToolMenuUpdate");
             }
 
         }
