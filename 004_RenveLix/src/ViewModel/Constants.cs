@@ -30,6 +30,7 @@ namespace RenveLix.ViewModel
         public const string PROTOCOL_CONTENT43 = "%IW";
         public const string PROTOCOL_CONTENT44 = ", ";
         public const string PROTOCOL_CONTENT45 = "%QW";
+        public const string PROTOCOL_CONTENT46 = "%QX";
         public const string PROTOCOL_CONTENT47 = ": ";
 
         /// <summary>
