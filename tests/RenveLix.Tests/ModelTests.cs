@@ -186,7 +186,7 @@ namespace RenveLix.Tests
         /// <summary>
         /// A coupler of the given protocol with DI16, AI4, DO16, AO2 and a carrier holding DI8.
         /// </summary>
-        private static CommBoardModel Station(uint coupler)
+        public static CommBoardModel Station(uint coupler)
         {
             CommBoardModel board = Coupler(coupler);
             foreach (uint id in new uint[] { 0x2001, 0x2003, 0x2002, 0x2004, 0x2005 })

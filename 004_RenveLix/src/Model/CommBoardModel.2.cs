@@ -610,7 +610,7 @@ namespace RenveLix.Model
                     }
                 }
             }
-            else if (Protocol?.ToLower() == ("codesys从站"))
+            else if (Protocol?.ToLower() == ("codesys从站") || Protocol?.ToLower() == ("ethernetip"))
             {
                 // This branch fills two lists. The normal list only gets entries whose counter is
                 // still within 0xFE. The EDS list also gets some of the entries past that limit,

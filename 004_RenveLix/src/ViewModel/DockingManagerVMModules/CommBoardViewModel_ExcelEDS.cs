@@ -21,14 +21,14 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             // only logged. A failure before the FileStream is opened leaves no output file at all.
             try
             {
-                string fileTypeStr112F = "7.21.1000";
-                string fileTypeStr114F = "7.21.1000";
-                string fileTypeStr116F = "7.21.1000";
-                string fileTypeStr118F = "7.21.1000";
-                string fileTypeStr112 = "7.21.1000";
-                string fileTypeStr114 = "8.21.1000";
-                string fileTypeStr116 = "8.21.1000";
-                string fileTypeStr118 = "7.21.1000";
+                string fileTypeStr112F = "%IX0.";
+                string fileTypeStr114F = "%QX0.";
+                string fileTypeStr116F = "%IW";
+                string fileTypeStr118F = "%QW";
+                string fileTypeStr112 = "%ID";
+                string fileTypeStr114 = "%QD";
+                string fileTypeStr116 = "%ML";
+                string fileTypeStr118 = "%ML";
 
                 // The dialog runs before the template folder is checked, so the user picks a path
                 // even when the export then stops with a logged error.
