@@ -1,10 +1,16 @@
-// Stand-in for the firmware updater, which is not part of this source: it keeps the interface it
-// is given and refuses every operation.
+// Stand-in for the firmware updater, which is not part of this source: it reads a station's
+// modules and versions for real through BoxPconn; the update file's format, flashing, run mode and
+// the tests are not in this source, so those operations are refused.
 using System;
 using System.Collections.Generic;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using BoxPconn;
+using BoxPconn.Model;
+using BoxPconn.Tools;
 using IUpdateLib;
+using LanguageSetting;
 
 namespace AIOUpdate
 {
@@ -28,9 +34,54 @@ namespace AIOUpdate
             return Task.FromException<FieldModuleInformation>(NotHere());
         }
 
+        /// <summary>
+        /// Reads every slot's function and basic info over the interface last set: slot 0 tells
+        /// the module count; one log line a module. The token is checked before each slot.
+        /// </summary>
         public Task<List<AioModuleInfo>> GetDeviceParam(IProgress<LogDataItem> log, CancellationToken token)
         {
-            return Task.FromException<List<AioModuleInfo>>(NotHere());
+            return Task.Run(() =>
+            {
+                AIODevice device = new AIODevice();
+                try
+                {
+                    if (IsSerial)
+                    {
+                        device.ComStream.BaudRate = BaudRate;
+                    }
+                    device.OpenPort(PortName, IP, IsSerial);
+                    List<AioModuleInfo> modules = new List<AioModuleInfo>();
+                    uint moduleCount = 1;
+                    for (uint slot = 0; slot < moduleCount; slot++)
+                    {
+                        token.ThrowIfCancellationRequested();
+                        BladeIOFunctionDataStruct function = device.GetModuleFunctionInfo(slot, 0);
+                        moduleCount = slot == 0 ? function.ModuleCount : moduleCount;
+                        BladeIOBasicInfoDataStruct info = device.GetModuleBasicInfo(slot, function.ModuleID);
+                        AioModuleInfo module = new AioModuleInfo
+                        {
+                            SlotNumber = slot,
+                            ModuleName = Encoding.UTF8.GetString(function.DeviceName).TrimEnd('\0'),
+                            ModuleIDString = "0x" + function.ModuleID.ToString("X8"),
+                            ModuleHardwareNumber = info.HardwareNum.GetString(),
+                            ModuleHardwareVersion = info.HardwareVer.GetString(),
+                            ModuleSoftwareVersion = info.SoftwareVer.GetString(),
+                            ModuleSoftwareDate = info.SoftwareData.GetString(),
+                        };
+                        modules.Add(module);
+                        log.Report(new LogDataItem
+                        {
+                            Message = string.Format(AIOStringInfo.UpdateModuleRead, slot, module.ModuleName, module.ModuleSoftwareVersion),
+                            Logtype = LogType.Normal,
+                        });
+                    }
+                    return modules;
+                }
+                finally
+                {
+                    device.Dispose();
+                }
+            }, token);
         }
 
         public Task Update(IProgress<List<AioModuleInfo>> modules, IProgress<ProgressState> progress, IProgress<LogDataItem> log,
