@@ -213,6 +213,7 @@ namespace RenveLix.ViewModel
             var menuHelp = new MenuItemBase(MainText.MainMenuHelp);
             menuHelp.AddChildMenuItem(MainText.About, "Images/About.png", () => { aboutCommand(); });
             menuHelp.AddChildMenuItem(MainText.MainMenuHelpQuestion, "Images/helpQuestion.png", () => { HelpOnLineQuestion(); });
+            menuHelp.AddChildMenuItem(MainText.MainMenuHelp, "Images/Help.png", () => { ShowUserHelpClick(); });
             #endregion
             MainMenuItems.Add(roMenuItem1);
             MainMenuItems.Add(menuEdit);
