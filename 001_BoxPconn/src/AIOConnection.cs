@@ -39,9 +39,12 @@ namespace BoxPconn
                 }
                 catch (Exception exx)
                 {
-                    // After any transport or framing failure the stream is disposed, so it has to
-                    // be opened again before the next request.
-                    stream.Dispose();
+                    // After a transport or framing failure the stream is disposed, so it has to be
+                    // opened again before the next request; a read timeout keeps the link.
+                    if (!(exx is PconnIoException timeout && timeout.ExceptionCode == PconnIoCode.ReadTimeout))
+                    {
+                        stream.Dispose();
+                    }
 
                     throw exx;
                 }

@@ -152,7 +152,7 @@ namespace BoxPconn.Tests
             relay.OnSend = b => null;
             PconnIoException ex = Assert.Throws<PconnIoException>(() => device.GetModuleFunctionInfo(0, 0));
             Assert.Equal(PconnIoCode.ReadTimeout, ex.ExceptionCode);
-            Assert.False(device.IsOpened);
+            Assert.True(device.IsOpened);
         }
 
         [Fact]

@@ -341,6 +341,12 @@ namespace BoxPconn.COM
                         }
                         else
                         {
+                            // A socket that reads as ready with nothing to read was closed by the
+                            // station, as it does when it restarts.
+                            if (_client.Client.Poll(0, SelectMode.SelectRead) && _client.Client.Available == 0)
+                            {
+                                throw new PconnIoException(PconnIoCode.ErrDeviceRestart);
+                            }
                             // TCP has no baud-rate fallback; silence longer than Timeout throws at
                             // once.
                             if (totalWaitTime > Timeout)
