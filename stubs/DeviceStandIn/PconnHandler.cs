@@ -19,9 +19,10 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// Reads one request frame from the stream and writes its reply; false at end of stream.
+        /// Reads one request frame from the stream and writes its reply; false at end of stream,
+        /// or when the connection is no longer alive (then a request read gets no reply).
         /// </summary>
-        public bool Serve(Stream stream)
+        public bool Serve(Stream stream, Func<bool> alive = null)
         {
             byte[] head = ReadExact(stream, 4);
             if (head == null)
@@ -33,10 +34,14 @@ namespace DeviceStandIn
             {
                 return false;
             }
+            if (alive != null && !alive())
+            {
+                return false;
+            }
             byte[] reply = HandleFrame(head.Concat(rest).ToArray());
             stream.Write(reply, 0, reply.Length);
             stream.Flush();
-            return true;
+            return alive == null || alive();
         }
 
         private static byte[] ReadExact(Stream stream, int length)
@@ -201,7 +206,8 @@ namespace DeviceStandIn
 
         /// <summary>
         /// Keeps one entry of the new layout; a slot that does not exist or holds another module
-        /// is refused in the module result.
+        /// is refused in the module result. The module's entries that are not written stay, those
+        /// below the submodule count given.
         /// </summary>
         private byte[] FunctionWrite(byte[] p)
         {
@@ -220,7 +226,10 @@ namespace DeviceStandIn
                 StationModule module;
                 if (!station.PendingLayout.TryGetValue(slot, out module))
                 {
-                    station.PendingLayout[slot] = module = new StationModule();
+                    station.PendingLayout[slot] = module = new StationModule
+                    {
+                        Submodules = station.Modules[(int)slot].Submodules.Where(e => e.SubSlot < U(p, 11)).ToList(),
+                    };
                 }
                 module.Name = Encoding.UTF8.GetString(p, 12, 32).TrimEnd('\0');
                 module.Submodules.RemoveAll(e => e.SubSlot == subSlot);

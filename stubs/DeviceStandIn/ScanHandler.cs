@@ -1,5 +1,5 @@
-// Stand-in: answers the network scan and its per-device commands (UDP 8967 and 64321) from the
-// Station's state (not a real device).
+// Stand-in: answers the network scan and its per-device commands (UDP 8967 and 64321), and 004's
+// module search (UDP 1024), from the Station's state (not a real device).
 using System;
 using System.Linq;
 using System.Net;
@@ -9,7 +9,17 @@ namespace DeviceStandIn
 {
     public class ScanHandler
     {
-        public static readonly int[] Ports = { 8967, 64321 };
+        /// <summary>
+        /// The scan ports of 003's dialog, and 1024 where 004's search dialog sends its module
+        /// search.
+        /// </summary>
+        public static readonly int[] Ports = { 8967, 64321, 1024 };
+
+        /// <summary>
+        /// 004's module search (ScanModuleViewModel): 05 00 07 00 00 and its CRC; answered with
+        /// the scan reply.
+        /// </summary>
+        public static readonly byte[] ModuleSearch = new byte[] { 5, 0, 7, 0, 0 }.Concat(new byte[] { 5, 0, 7, 0, 0 }.CRC16()).ToArray();
 
         public const uint Scan = 0x671A, ConfigNet = 0x671B, Light = 0x671C, Reset = 0x671D;
 
@@ -33,6 +43,13 @@ namespace DeviceStandIn
         /// </summary>
         public byte[] HandleFrame(byte[] frame)
         {
+            if (frame.SequenceEqual(ModuleSearch))
+            {
+                lock (station)
+                {
+                    return Reply(Scan, Info(station.Mac.HexStringToByteArray()));
+                }
+            }
             if (frame.Length < 18 || BitConverter.ToUInt32(frame, 0) != frame.Length - 4 ||
                 BitConverter.ToUInt32(frame, 8) != frame.Length - 14 ||
                 !frame.Skip(frame.Length - 2).SequenceEqual(frame.Take(frame.Length - 2).ToArray().CRC16()))

@@ -18,9 +18,9 @@ namespace DeviceStandIn
         public Station Station { get; private set; }
 
         /// <summary>
-        /// Serves the station on address:1024 and the scan on address's UDP ports 8967 and 64321
-        /// when address is given, and on the serial port path (a device such as a pseudo-terminal)
-        /// when that is given.
+        /// Serves the station on address:1024 and the scan on address's UDP ports 8967, 64321 and
+        /// 1024 when address is given, and on the serial port path (a device such as a
+        /// pseudo-terminal) when that is given.
         /// </summary>
         public StandIn(string stationFile, string address, string serialPath = null)
         {
@@ -37,14 +37,16 @@ namespace DeviceStandIn
                     {
                         TcpClient client = listener.AcceptTcpClient();
                         lock (open) open.Add(client);
-                        Run(() => ServeAll(handler, client.GetStream()));
+                        Run(() => ServeUntilRestart(handler, client));
                     }
                 });
                 ScanHandler scan = new ScanHandler(Station);
                 foreach (int port in ScanHandler.Ports)
                 {
                     UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Parse(address), port));
-                    open.Add(udp);
+                    // The socket is closed on Dispose, not the client, which would be found gone by
+                    // a Receive running at that moment.
+                    open.Add(udp.Client);
                     Run(() =>
                     {
                         while (true)
@@ -72,6 +74,20 @@ namespace DeviceStandIn
             while (handler.Serve(stream))
             {
             }
+        }
+
+        /// <summary>
+        /// Serves one TCP connection until the station restarts, which drops it, as a real
+        /// station's restart does: the reply to the restart still goes out, a request that comes
+        /// after gets none.
+        /// </summary>
+        private void ServeUntilRestart(PconnHandler handler, TcpClient client)
+        {
+            int restarts = Station.Restarts;
+            while (handler.Serve(client.GetStream(), () => Station.Restarts == restarts))
+            {
+            }
+            client.Close();
         }
 
         /// <summary>

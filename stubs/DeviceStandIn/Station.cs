@@ -59,10 +59,16 @@ namespace DeviceStandIn
         }
 
         /// <summary>
+        /// Counts the restarts; a restart drops the TCP connections open before it.
+        /// </summary>
+        public int Restarts { get; private set; }
+
+        /// <summary>
         /// A restart clears the outputs and the pending writes.
         /// </summary>
         public void Restart()
         {
+            Restarts++;
             foreach (StationEntry entry in Modules.SelectMany(m => m.Submodules))
             {
                 entry.Outputs = new byte[entry.Outputs.Length];

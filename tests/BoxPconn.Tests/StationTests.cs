@@ -163,6 +163,9 @@ namespace BoxPconn.Tests
         {
             device.WriteProcessDatas(2, 0, DO16, 1, 2, 0, 0, 0, new byte[] { 0xFF, 0xFF, 0, 0 });
             device.RestartDevice();
+            // The restarted station has dropped the link: it is opened again.
+            device.Dispose();
+            device.OpenPort("", "127.0.0.1", false);
             Assert.Equal(new byte[] { 0, 0 }, device.ReadProcessDatas(2, 0, DO16, 1, 0, 0, 0, 0, 2, 0, 0, 0).OutputDatas);
         }
     }
