@@ -65,7 +65,7 @@ namespace RenveLix.Model
                 if (FunctionInfos[0].ModuleID != moduleModel.ModuleID)
                 {
                     Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
-                        moduleModel.SlotNum.ToString() + Application.Current.Resources["SlotStr"],
+                        AIOStringInfo.Slot + moduleModel.SlotNum.ToString(),
                         FunctionInfos[0].ModuleID.ToString("X2"),
                         moduleModel.ModuleID.ToString("X2")));
                     return false;
@@ -193,7 +193,7 @@ namespace RenveLix.Model
                 if (_Info.ModuleID != moduleModel.ModuleID)
                 {
                     Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
-                        moduleModel.SlotNum.ToString() + Application.Current.Resources["SlotStr"],
+                        AIOStringInfo.Slot + moduleModel.SlotNum.ToString(),
                         _Info.ModuleID.ToString("X2"),
                         moduleModel.ModuleID.ToString("X2")));
                     return false;

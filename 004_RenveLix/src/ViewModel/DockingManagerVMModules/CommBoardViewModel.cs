@@ -738,18 +738,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             _upLoadParamMenu = AddMenuItem(LanguageSetting.AIOStringInfo.CommboardUploadConfig,
                 "Resources/Images/UploadParam.png", () => upload.Execute());
             _downLoadParamMenu = AddMenuItem(LanguageSetting.AIOStringInfo.CommboardDownloadConfig,
-                "Resources/Images/DownLoadParam.png", () =>
-                {
-                    try
-                    {
-                        ProcessAction(CommBoard.DownloadParams);
-
-                    }
-                    catch (Exception ex)
-                    {
-                        Logger.Error(ex.Message, ex.Message);
-                    }
-                });
+                "Resources/Images/DownLoadParam.png", () => download.Execute());
 
             _deleteMenu = AddMenuItem(LanguageSetting.AIOStringInfo.CommboardDelete, "Resources/Images/Delete.png",
                 Dodelete);

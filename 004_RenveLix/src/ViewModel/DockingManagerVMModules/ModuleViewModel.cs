@@ -581,12 +581,12 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         public void UpdataMenuItems()
         {
             _addmoduleMenu.Enable = !IsOnline;
-            // Upload and download need all three: offline, ConfigConfirm true and the NotSure
-            // icon. Visibility depends on the icon alone.
-            _uploadMenu.Enable = !IsOnline && (Module.ModuleInfo.ConfigConfirm) && (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/NotSure.png");
-            _uploadMenu.Visiable = (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/NotSure.png");
-            _downloadMenu.Enable = !IsOnline && (Module.ModuleInfo.ConfigConfirm) && (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/NotSure.png");
-            _downloadMenu.Visiable = (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/NotSure.png");
+            // Upload and download need all three: offline, ConfigConfirm true and the
+            // AlreadyConfirm icon. Visibility depends on the icon alone.
+            _uploadMenu.Enable = !IsOnline && (Module.ModuleInfo.ConfigConfirm) && (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/AlreadyConfirm.png");
+            _uploadMenu.Visiable = (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/AlreadyConfirm.png");
+            _downloadMenu.Enable = !IsOnline && (Module.ModuleInfo.ConfigConfirm) && (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/AlreadyConfirm.png");
+            _downloadMenu.Visiable = (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/AlreadyConfirm.png");
             _deleteMenu.Enable = !IsOnline;
             _renameMenu.Enable = !IsOnline;
             _copy.Enable = true;
@@ -614,8 +614,8 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             // The tool buttons are rebuilt each time with the same enable rules as the context
             // menu in UpdataMenuItems.
             moduleConfig = new ModuleConfig(this, !IsOnline);
-            uploadTool = new Upload(this, !IsOnline && (Module.ModuleInfo.ConfigConfirm) && (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/NotSure.png"));
-            downloadTool = new Download(this, !IsOnline && (Module.ModuleInfo.ConfigConfirm) && (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/NotSure.png"));
+            uploadTool = new Upload(this, !IsOnline && (Module.ModuleInfo.ConfigConfirm) && (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/AlreadyConfirm.png"));
+            downloadTool = new Download(this, !IsOnline && (Module.ModuleInfo.ConfigConfirm) && (Icon == "pack://application:,,,/Resources/Images/AIOImg/Modu/AlreadyConfirm.png"));
             deleteTool = new Delete(this, !IsOnline);
             rename = new Rename(this, !IsOnline);
             copy = new Copy(this, true);
