@@ -25,7 +25,7 @@ namespace RenveLix.ViewModel
         {
             localIP = "0.0.0.0";
             scanInfos = new ObservableCollection<ScanInfo>();
-            _endpoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), 1024);
+            _endpoint = new IPEndPoint(IPAddress.Parse(ScanDeviceViewModel.BroadcastAddress), 1024);
             ScanCommandBytes = new byte[] { (byte)0x05, (byte)0x00, (byte)0x07, (byte)0x00, (byte)0x00 };
             ScanCommand = new RelayCommand(OnScanCommand);
 
@@ -158,7 +158,7 @@ namespace RenveLix.ViewModel
 
         void OnScanCommand()
         {
-            _endpoint = new IPEndPoint(IPAddress.Parse("255.255.255.255"), 1024);
+            _endpoint = new IPEndPoint(IPAddress.Parse(ScanDeviceViewModel.BroadcastAddress), 1024);
             try
             {
                 // Without a selected card there is no address to bind to, so the scan stops before

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using System.Windows;
 using RenveLix.Model;
@@ -120,8 +121,8 @@ namespace RenveLix.ViewModel
                         if (!known)
                         {
                             // The identifier is shown as eight hex digits, so 0x1A2B becomes
-                            // "#Slot00001A2B".
-                            var answer = MessageBox.Show(string.Format(LanguageSetting.AIOStringInfo.MsgUnknowModule, "#Slot" + moduleId.ToString("X8")), "", MessageBoxButton.YesNo);
+                            // "0x00001A2B".
+                            var answer = MessageBox.Show(string.Format(LanguageSetting.AIOStringInfo.MsgUnknowModule, boxIoInfoStruct.SlotNum, "0x" + moduleId.ToString("X8")), "", MessageBoxButton.YesNo);
                             if (answer != MessageBoxResult.Yes)
                                 return;
                         }
@@ -247,12 +248,38 @@ namespace RenveLix.ViewModel
             var result = Task<List<BoxIOInfoStruct>>.Factory.StartNew(() =>
             {
                 IODevice.OpenPort(PortName, DeviceIP, SelectInterface == AIOStringInfo.SerialPort);
-
-                // The device is disposed inside the same task, so the port is released before the
-                // task completes.
-                IODevice.Dispose();
-
-                return null;
+                try
+                {
+                    // Slot 0 is the communication board; its module count gives the slots read.
+                    var infos = new List<BoxIOInfoStruct>();
+                    uint moduleCount = 1;
+                    for (uint slot = 0; slot < moduleCount; slot++)
+                    {
+                        BladeIOFunctionDataStruct function = IODevice.GetModuleFunctionInfo(slot, 0);
+                        if (slot == 0)
+                            moduleCount = function.ModuleCount;
+                        BladeIOBasicInfoDataStruct basic = IODevice.GetModuleBasicInfo(slot, function.ModuleID);
+                        infos.Add(new BoxIOInfoStruct
+                        {
+                            SlotNum = (byte)function.SlotNum,
+                            ModuleID = function.ModuleID,
+                            DeviceName = Encoding.UTF8.GetString(function.DeviceName).GetFixLengthChar(32),
+                            HardwareNum = basic.HardwareNum,
+                            HardwareVersion = basic.HardwareVer,
+                            SoftwareVersion = basic.SoftwareVer,
+                            SoftwareDate = basic.SoftwareData,
+                            ModulePrmLen = (ushort)function.ModuleParameterLen,
+                            ModuleState = (ushort)function.SubModuleState
+                        });
+                    }
+                    return infos;
+                }
+                finally
+                {
+                    // The device is disposed inside the same task, so the port is released before
+                    // the task completes.
+                    IODevice.Dispose();
+                }
             });
             return result;
         }
