@@ -136,7 +136,7 @@ namespace RenveLix.Tests
             board.Modules.Move(0, 1);
             board.OpenPort();
             string log = ModelTests.Logged(() => Assert.False(board.IsDeviceMatchForOnlineAsync().Result));
-            Assert.Contains(string.Format(AIOStringInfo.ModuleIDNotMatch, "1号slot", "2001", "2002"), log);
+            Assert.Contains(string.Format(AIOStringInfo.StationModuleIDNotMatch, "1号slot", "2001", "2002"), log);
         }
 
         [Fact]

@@ -726,7 +726,7 @@ namespace RenveLix.Model
                 if (allBladeIOFunctionDataStructs[0][0].ModuleID != ModuleID)
                 {
                     BladeIOFunctionData = allBladeIOFunctionDataStructs[0][0];
-                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, "通讯网关", allBladeIOFunctionDataStructs[0][0].ModuleID.ToString("X"), ModuleID.ToString("X")));
+                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.StationModuleIDNotMatch, "通讯网关", allBladeIOFunctionDataStructs[0][0].ModuleID.ToString("X"), ModuleID.ToString("X")));
                     return false;
                 }
 
@@ -742,7 +742,7 @@ namespace RenveLix.Model
                         {
                             // The device data goes to the module matched by slot.
                             moduleModelSameSlotNum.BladeIOFunctionData = allBladeIOFunctionDataStructs[i][0];
-                            Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, i.ToString()+"#", allBladeIOFunctionDataStructs[i][0].ModuleID.ToString("X"), moduleModelSameSlotNum.ModuleID.ToString("X")));
+                            Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.StationModuleIDNotMatch, i.ToString()+"#", allBladeIOFunctionDataStructs[i][0].ModuleID.ToString("X"), moduleModelSameSlotNum.ModuleID.ToString("X")));
                             return false;
                         }
                         else
@@ -760,7 +760,7 @@ namespace RenveLix.Model
                             {
                                 if (allBladeIOFunctionDataStructs[i][j].SubModuleID != submoduleModelSameSlotNum.SubModuleID)
                                 {
-                                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, i.ToString()+"#"+ j.ToString(), allBladeIOFunctionDataStructs[i][j].SubModuleID.ToString("X"), submoduleModelSameSlotNum.SubModuleID.ToString("X")));
+                                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.StationModuleIDNotMatch, i.ToString()+"#"+ j.ToString(), allBladeIOFunctionDataStructs[i][j].SubModuleID.ToString("X"), submoduleModelSameSlotNum.SubModuleID.ToString("X")));
                                     return false;
                                 }
                                 submoduleModelSameSlotNum.BladeIOFunctionData = allBladeIOFunctionDataStructs[i][j];

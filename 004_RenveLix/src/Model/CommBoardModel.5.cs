@@ -78,7 +78,7 @@ namespace RenveLix.Model
                 //比较模块码
                 if (FuncInfos[0].ModuleID != ModuleID)
                 {
-                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, "#30 Device", FuncInfos[0].ModuleID.ToString("X4"), ModuleID.ToString("X4")));
+                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.StationModuleIDNotMatch, "#30 Device", FuncInfos[0].ModuleID.ToString("X4"), ModuleID.ToString("X4")));
                     return false;
                 }
 
@@ -92,7 +92,7 @@ namespace RenveLix.Model
                         //比较模块码
                         if (FuncInfos[i].ModuleID != moduleModel.ModuleID)
                         {
-                            Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, i.ToString() + "号slot", FuncInfos[i].ModuleID.ToString("X4"), moduleModel.ModuleID.ToString("X4")));
+                            Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.StationModuleIDNotMatch, i.ToString() + "号slot", FuncInfos[i].ModuleID.ToString("X4"), moduleModel.ModuleID.ToString("X4")));
                             return false;
                         }
                     }
@@ -145,7 +145,7 @@ namespace RenveLix.Model
                 //比较模块码
                 if (FuncInfos[0].ModuleID != ModuleID)
                 {
-                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, "#30 Device", FuncInfos[0].ModuleID.ToString("X4"), ModuleID.ToString("X4")));
+                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.StationModuleIDNotMatch, "#30 Device", FuncInfos[0].ModuleID.ToString("X4"), ModuleID.ToString("X4")));
                     return false;
                 }
 
@@ -237,7 +237,7 @@ namespace RenveLix.Model
                     // The board keeps the hardware's function data even though the check fails
                     // here.
                     BladeIOFunctionData = allBladeIOFunctionDataStructs[0][0];
-                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, "#30 Device", allBladeIOFunctionDataStructs[0][0].ModuleID.ToString("X4"), ModuleID.ToString("X4")));
+                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.StationModuleIDNotMatch, "#30 Device", allBladeIOFunctionDataStructs[0][0].ModuleID.ToString("X4"), ModuleID.ToString("X4")));
                     return false;
                 }
 
@@ -252,7 +252,7 @@ namespace RenveLix.Model
                         {
                             // On a mismatch, the hardware data goes to the module found by slot.
                             moduleModel.BladeIOFunctionData = allBladeIOFunctionDataStructs[i][0];
-                            Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, i.ToString() + "号slot", allBladeIOFunctionDataStructs[i][0].ModuleID.ToString("X4"), moduleModel.ModuleID.ToString("X4")));
+                            Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.StationModuleIDNotMatch, i.ToString() + "号slot", allBladeIOFunctionDataStructs[i][0].ModuleID.ToString("X4"), moduleModel.ModuleID.ToString("X4")));
                             return false;
                         }
 
@@ -273,7 +273,7 @@ namespace RenveLix.Model
                                 //比较子模块码
                                 if (allBladeIOFunctionDataStructs[i][j].SubModuleID != sub.SubModuleID)
                                 {
-                                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.ModuleIDNotMatch, i.ToString() + "号" + j.ToString(), allBladeIOFunctionDataStructs[i][j].SubModuleID.ToString("X4"), sub.SubModuleID.ToString("X4")));
+                                    Logger.Error(DisplayName, string.Format(LanguageSetting.AIOStringInfo.StationModuleIDNotMatch, i.ToString() + "号" + j.ToString(), allBladeIOFunctionDataStructs[i][j].SubModuleID.ToString("X4"), sub.SubModuleID.ToString("X4")));
                                     return false;
                                 }
 

@@ -64,7 +64,7 @@ namespace RenveLix.Model
                 }
                 if (FunctionInfos[0].ModuleID != moduleModel.ModuleID)
                 {
-                    Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
+                    Logger.Error(DisplayName, string.Format(AIOStringInfo.StationModuleIDNotMatch,
                         AIOStringInfo.Slot + moduleModel.SlotNum.ToString(),
                         FunctionInfos[0].ModuleID.ToString("X2"),
                         moduleModel.ModuleID.ToString("X2")));
@@ -81,7 +81,7 @@ namespace RenveLix.Model
                     {
                         if (FunctionInfos[i].SubModuleID != submoduleModel.SubModuleID)
                         {
-                            Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
+                            Logger.Error(DisplayName, string.Format(AIOStringInfo.StationModuleIDNotMatch,
                                 moduleModel.ModuleID.ToString() + "-" + i,
                                 FunctionInfos[i].SubModuleID.ToString("X2"),
                                 submoduleModel.SubModuleID.ToString("X2")));
@@ -135,7 +135,7 @@ namespace RenveLix.Model
                     int FunctionInfosCount = allBladeIOFunctionDataStructs[i].Count;
                     if (allBladeIOFunctionDataStructs[i][0].ModuleID != moduleModel.ModuleID)
                     {
-                        Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
+                        Logger.Error(DisplayName, string.Format(AIOStringInfo.StationModuleIDNotMatch,
                             moduleModel.ModuleID.ToString("X2"),
                             allBladeIOFunctionDataStructs[i][0].ModuleID.ToString("X2"),
                             moduleModel.ModuleID.ToString("X2")));
@@ -150,7 +150,7 @@ namespace RenveLix.Model
                         {
                             if (allBladeIOFunctionDataStructs[i][j].SubModuleID != submoduleModel.SubModuleID)
                             {
-                                Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
+                                Logger.Error(DisplayName, string.Format(AIOStringInfo.StationModuleIDNotMatch,
                                     moduleModel.ModuleID.ToString("X2") + j,
                                     allBladeIOFunctionDataStructs[i][j].SubModuleID.ToString("X2"),
                                     submoduleModel.SubModuleID.ToString("X2")));
@@ -192,7 +192,7 @@ namespace RenveLix.Model
                 _Info = _aioDevice.GetModuleFunctionInfo((uint)moduleModel.SlotNum, 0);
                 if (_Info.ModuleID != moduleModel.ModuleID)
                 {
-                    Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
+                    Logger.Error(DisplayName, string.Format(AIOStringInfo.StationModuleIDNotMatch,
                         AIOStringInfo.Slot + moduleModel.SlotNum.ToString(),
                         _Info.ModuleID.ToString("X2"),
                         moduleModel.ModuleID.ToString("X2")));
@@ -224,7 +224,7 @@ namespace RenveLix.Model
                 _Info = _aioDevice.GetModuleFunctionInfo((uint)submoduleModel.ModuleModel.SlotNum, (uint)submoduleModel.SlotNum);
                 if (_Info.SubModuleID != submoduleModel.SubModuleID)
                 {
-                    Logger.Error(DisplayName, string.Format(AIOStringInfo.ModuleIDNotMatch,
+                    Logger.Error(DisplayName, string.Format(AIOStringInfo.StationModuleIDNotMatch,
                         submoduleModel.ModuleModel.SlotNum.ToString() + "-" + submoduleModel.SlotNum.ToString(),
                         _Info.SubModuleID.ToString("X2"),
                         submoduleModel.SubModuleID.ToString("X2")));
