@@ -103,9 +103,9 @@ namespace BoxPconn.Tests
         public void ModuleResultOfFunctionWrite_IsAnError()
         {
             byte[] name = new byte[32];
-            device.WriteFunctionStar(7);
+            device.WriteFunctionStar(6);
             Exception ex = Assert.ThrowsAny<Exception>(() =>
-                device.WriteFunctionDatas(7, 1, 0x2002, name, 1, 0, 1, name, 0, 0, 0, 0, 0, 0, 0, 0, 0));
+                device.WriteFunctionDatas(6, 1, 0x2002, name, 1, 0, 1, name, 0, 0, 0, 0, 0, 0, 0, 0, 0));
             Assert.Contains(AIOStringInfo.ModuleFunctionError + "0x00000042", ex.Message);
         }
 

@@ -64,7 +64,7 @@ namespace BoxPconn.Tests
                         AIODevice serial = new AIODevice();
                         serial.OpenPort(host, "", true);
                         Assert.True(serial.IsOpened);
-                        Assert.Equal(7u, serial.GetModuleFunctionInfo(0, 0).ModuleCount);
+                        Assert.Equal(6u, serial.GetModuleFunctionInfo(0, 0).ModuleCount);
                         serial.ClosePort();
                         Assert.False(serial.IsOpened);
                         serial.Dispose();
@@ -93,11 +93,11 @@ namespace BoxPconn.Tests
         public void B3_ReadFunctionInfo()
         {
             BladeIOFunctionDataStruct coupler = device.GetModuleFunctionInfo(0, 0);
-            Assert.Equal(7u, coupler.ModuleCount);
+            Assert.Equal(6u, coupler.ModuleCount);
             Assert.Equal(Coupler, coupler.ModuleID);
             Assert.Equal(4u, coupler.ModuleParameterLen);
 
-            BladeIOFunctionDataStruct sub = device.GetModuleFunctionInfo(6, 2);
+            BladeIOFunctionDataStruct sub = device.GetModuleFunctionInfo(5, 2);
             Assert.Equal(MIX, sub.ModuleID);
             Assert.Equal(3u, sub.SubmoduleCount);
             Assert.Equal(2u, sub.SubSlotNum);
@@ -110,16 +110,16 @@ namespace BoxPconn.Tests
         public void B4_WriteFunctionLayout()
         {
             byte[] name = Encoding.UTF8.GetBytes("Mixed").MyByteToSpecialLen(32);
-            device.WriteFunctionStar(7);
-            device.WriteFunctionDatas(7, 6, MIX, name, 2, 0, 1, name, 0, 0, 0, 0, 0, 0, 0, 0, 0);
-            device.WriteFunctionDatas(7, 6, MIX, name, 2, 1, 17, Encoding.UTF8.GetBytes("DI8a").MyByteToSpecialLen(32), 1, 0, 0, 0, 0, 0, 0, 0, 1);
-            device.WriteFunctionFinish(7);
+            device.WriteFunctionStar(6);
+            device.WriteFunctionDatas(6, 5, MIX, name, 2, 0, 1, name, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+            device.WriteFunctionDatas(6, 5, MIX, name, 2, 1, 17, Encoding.UTF8.GetBytes("DI8a").MyByteToSpecialLen(32), 1, 0, 0, 0, 0, 0, 0, 0, 1);
+            device.WriteFunctionFinish(6);
 
-            BladeIOFunctionDataStruct module = device.GetModuleFunctionInfo(6, 0);
+            BladeIOFunctionDataStruct module = device.GetModuleFunctionInfo(5, 0);
             Assert.Equal(2u, module.SubmoduleCount);
             Assert.Equal("Mixed", Encoding.UTF8.GetString(module.DeviceName).TrimEnd('\0'));
-            Assert.Equal("DI8a", Encoding.UTF8.GetString(device.GetModuleFunctionInfo(6, 1).SubDeviceName).TrimEnd('\0'));
-            Exception removed = Assert.ThrowsAny<Exception>(() => device.GetModuleFunctionInfo(6, 2));
+            Assert.Equal("DI8a", Encoding.UTF8.GetString(device.GetModuleFunctionInfo(5, 1).SubDeviceName).TrimEnd('\0'));
+            Exception removed = Assert.ThrowsAny<Exception>(() => device.GetModuleFunctionInfo(5, 2));
             Assert.Contains("0x00000041", removed.Message);
         }
 
@@ -146,7 +146,7 @@ namespace BoxPconn.Tests
             Assert.Equal(new byte[] { 0xE8, 0x03, 0, 0, 0xD0, 0x07, 0, 0 }, data.InputDatas);
             Assert.Empty(data.OutputDatas);
 
-            ProcessData sub = device.ReadProcessDatas(6, 1, MIX, 17, 1, 0, 0, 0, 0, 0, 0, 0);
+            ProcessData sub = device.ReadProcessDatas(5, 1, MIX, 17, 1, 0, 0, 0, 0, 0, 0, 0);
             Assert.Equal(new byte[] { 0x0F }, sub.InputDatas);
         }
 

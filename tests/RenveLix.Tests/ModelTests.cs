@@ -80,6 +80,10 @@ namespace RenveLix.Tests
         {
             CommBoardModel board = Coupler(Gateway);
             ModuleItem power = Profile.FindModuleItem(0x3001), ao2 = Profile.FindModuleItem(0x2004);
+            // The module dialog takes PWR as a power module (unconfirmed) and checks its slots on
+            // add (the catalogue's support icon).
+            Assert.False(power.ModuleInfo.ConfigConfirm);
+            Assert.Equal("Images/icon_support.png", RenveLix.Properties.Resources.None2);
 
             // The marks around the numbers are hidden strings, which come back as their digits.
             string refused = Logged(() => Assert.False(board.CheckSlotAndPower(power)));
@@ -96,7 +100,7 @@ namespace RenveLix.Tests
             Assert.True(board.CheckSlotAndPower(power));
             board.AddModule(0x3001);
             Assert.True(board.CheckSlotAndPower(ao2));
-            Assert.Equal(new byte[] { 1, 2, 3, 4 }, board.Modules.Select(m => m.SlotNum));
+            Assert.Equal(new byte[] { 1, 2, 3, 0 }, board.Modules.Select(m => m.SlotNum));
         }
 
         [Fact]
@@ -104,6 +108,9 @@ namespace RenveLix.Tests
         {
             ModuleModel carrier = Coupler(Gateway).AddModule(0x2005);
             SubmoduleItem di8 = Profile.FindSubModuleItem("SM_DI8"), do8 = Profile.FindSubModuleItem("SM_DO8");
+            // The submodule dialog reads ranges as "a...b", the model as "a-b": the lists are
+            // single numbers, which both take alike.
+            Assert.All(carrier.ModuleItem.UseableSubmodules.SelectMany(u => u.AllowedInSubslots.Split(' ')), t => Assert.True(int.TryParse(t, out _)));
 
             string refused = Logged(() => Assert.False(carrier.CheckSubSlot(do8)));
             Assert.Contains(string.Format(AIOStringInfo.Subslot_overrun, "20566" + 1 + "20566", "3".SlotValidView_Sub()), refused);

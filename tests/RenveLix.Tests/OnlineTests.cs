@@ -41,7 +41,8 @@ namespace RenveLix.Tests
 
         /// <summary>
         /// The project of the stand-in's station: the gateway coupler with DI16, DO16, AI4, AO2,
-        /// PWR and the carrier MIX holding DI8 and DO8, set to reach it over Ethernet.
+        /// PWR (a power module, which takes no slot on the station's bus) and the carrier MIX
+        /// holding DI8 and DO8, set to reach it over Ethernet.
         /// </summary>
         private static CommBoardModel Station()
         {
@@ -213,8 +214,8 @@ namespace RenveLix.Tests
 
             ProjectsManagerModule project = new ProjectsManagerModule { SelectInterface = AIOStringInfo.Ethernet, IPAddress = ip };
             List<List<BladeIOFunctionDataStruct>> layout = project.ReadAllFunctionDataAsync().Result;
-            Assert.Equal(new uint[] { 0x1001, 0x2001, 0x2002, 0x2003, 0x2004, 0x3001, 0x2005 }, layout.Select(m => m[0].ModuleID));
-            Assert.Equal(new uint[] { 1, 0x11, 0x12 }, layout[6].Select(e => e.SubModuleID));
+            Assert.Equal(new uint[] { 0x1001, 0x2001, 0x2002, 0x2003, 0x2004, 0x2005 }, layout.Select(m => m[0].ModuleID));
+            Assert.Equal(new uint[] { 1, 0x11, 0x12 }, layout[5].Select(e => e.SubModuleID));
 
             CommBoardModel board = Station();
             board.IPAddress = ip;

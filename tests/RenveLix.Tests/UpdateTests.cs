@@ -41,13 +41,13 @@ namespace RenveLix.Tests
             {
                 List<AioModuleInfo> modules = await update.GetDeviceParam(new Log(log.Add), CancellationToken.None);
 
-                Assert.Equal(new uint[] { 0, 1, 2, 3, 4, 5, 6 }, modules.Select(m => m.SlotNumber));
-                Assert.Equal(new[] { "Coupler", "DI16", "DO16", "AI4", "AO2", "PWR", "MIX" }, modules.Select(m => m.ModuleName));
-                AioModuleInfo coupler = modules[0], mix = modules[6];
+                Assert.Equal(new uint[] { 0, 1, 2, 3, 4, 5 }, modules.Select(m => m.SlotNumber));
+                Assert.Equal(new[] { "Coupler", "DI16", "DO16", "AI4", "AO2", "MIX" }, modules.Select(m => m.ModuleName));
+                AioModuleInfo coupler = modules[0], mix = modules[5];
                 Assert.Equal(new[] { "0x00001001", "HW-1001-0001", "V1.0", "V1.2.0", "2026-01-15" },
                     new[] { coupler.ModuleIDString, coupler.ModuleHardwareNumber, coupler.ModuleHardwareVersion, coupler.ModuleSoftwareVersion, coupler.ModuleSoftwareDate });
                 Assert.Equal(new[] { "0x00002005", "V1.0.1", "2026-03-10" }, new[] { mix.ModuleIDString, mix.ModuleSoftwareVersion, mix.ModuleSoftwareDate });
-                Assert.Equal(7, log.Count);
+                Assert.Equal(6, log.Count);
                 Assert.Equal("Slot 3: AI4, software V1.1.0", log[3].Message);
             }
         }

@@ -21,13 +21,14 @@ namespace RenveLix
 namespace RenveLix.Properties
 {
     /// <summary>
-    /// Icons of the module catalogue.
+    /// Icons of the module catalogue. An unconfirmed module, such as a power module, takes the
+    /// support icon, whose modules the module dialog checks against their allowed slots on add.
     /// </summary>
     public static class Resources
     {
         public static string Database { get; } = "/Resources/Images/Category.png";
         public static string Server { get; } = "/Resources/Images/Module.png";
-        public static string None2 { get; } = "/Resources/Images/ModuleNotConfirmed.png";
+        public static string None2 { get; } = "Images/icon_support.png";
     }
 }
 

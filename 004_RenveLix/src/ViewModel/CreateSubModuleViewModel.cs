@@ -649,9 +649,10 @@ namespace RenveLix.ViewModel
             }
             else
             {
-                // Index is the 1-based position set in ModuleTreeAdded_CollectionChanged. Only
-                // entries after StarSlot are checked.
-                IEnumerable<BaseNodeViewModel> subModule = this._rootBaseNodeViewModel.Children.Where(a => (a as ModuleInfoTemp).Index > StarSlot);
+                // Index is the 1-based position set in ModuleTreeAdded_CollectionChanged, so an
+                // entry's subslot is Index + 1, as in the add branch. Only entries whose subslot is
+                // after StarSlot are checked.
+                IEnumerable<BaseNodeViewModel> subModule = this._rootBaseNodeViewModel.Children.Where(a => (a as ModuleInfoTemp).Index + 1 > StarSlot);
                 if (subModule != null && subModule.Count() > 0)
                 {
 
@@ -659,7 +660,7 @@ namespace RenveLix.ViewModel
                     {
                         ModuleInfoTemp temp = (item as ModuleInfoTemp);
                         int i = temp.Index;
-                        if (CheckSubSlotNum(i + AddSlot, temp.AllowSlots) == false)
+                        if (CheckSubSlotNum(i + 1 + AddSlot, temp.AllowSlots) == false)
                         {
                             MessageBox.Show(string.Format(AIOStringInfo.Slot_CantMoveTo, i, temp.DisplayName, i + AddSlot, StringHelper.SlotValidView(temp.AllowSlots)));
                             return false;

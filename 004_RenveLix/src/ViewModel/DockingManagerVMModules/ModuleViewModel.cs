@@ -468,7 +468,12 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             }
             CreateSubModuleViewModel createSubModuleVM = new CreateSubModuleViewModel();
             createSubModuleVM.InitModuleViewModel(_module);
-            AIOMessage.Send(new RenveLix.Messages.ShowCreateSubModuleWindowCommand(createSubModuleVM));
+            // A module that takes no submodules has shown its message and ended the dialog before
+            // it opens, so no window is shown for it.
+            if (createSubModuleVM.DialogResult != false)
+            {
+                AIOMessage.Send(new RenveLix.Messages.ShowCreateSubModuleWindowCommand(createSubModuleVM));
+            }
             Logger.Info(NodeName, LanguageSetting.AIOStringInfo.SubModuleManage);
         }
         /// <summary>
