@@ -1,8 +1,14 @@
 // Stand-in for the called members of Xceed.Wpf.Toolkit, which is not served here: the property
-// grid keeps the object it is given and draws nothing; the message box is the WPF one.
+// grid in its plainest form (a row for each browsable property of the selected object, in
+// PropertyOrder order, its caption as PreparePropertyItem leaves it and its value in a text box
+// bound two-way, read-only where the property can't be set); the message box is the WPF one.
 using System;
+using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
+using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 
 namespace Xceed.Wpf.Toolkit.PropertyGrid.Attributes
 {
@@ -39,12 +45,13 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
     public delegate void PropertyItemEventHandler(object sender, PropertyItemEventArgs e);
 
     /// <summary>
-    /// The grid of an object's properties.
+    /// The grid of an object's properties, rebuilt when another object is selected.
     /// </summary>
-    public class PropertyGrid : Control
+    public class PropertyGrid : ContentControl
     {
         public static readonly DependencyProperty SelectedObjectProperty =
-            DependencyProperty.Register("SelectedObject", typeof(object), typeof(PropertyGrid));
+            DependencyProperty.Register("SelectedObject", typeof(object), typeof(PropertyGrid),
+                new PropertyMetadata(null, (d, e) => ((PropertyGrid)d).ShowProperties(e.NewValue)));
 
         public object SelectedObject
         {
@@ -57,6 +64,37 @@ namespace Xceed.Wpf.Toolkit.PropertyGrid
         protected void OnPreparePropertyItem(PropertyItemEventArgs e)
         {
             PreparePropertyItem?.Invoke(this, e);
+        }
+
+        private void ShowProperties(object selected)
+        {
+            Grid rows = new Grid();
+            rows.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            rows.ColumnDefinitions.Add(new ColumnDefinition());
+            if (selected != null)
+            {
+                var properties = TypeDescriptor.GetProperties(selected).Cast<PropertyDescriptor>().Where(p => p.IsBrowsable)
+                    .OrderBy(p => (p.Attributes[typeof(PropertyOrderAttribute)] as PropertyOrderAttribute)?.Order ?? int.MaxValue);
+                foreach (PropertyDescriptor property in properties)
+                {
+                    PropertyItem item = new PropertyItem { DisplayName = property.DisplayName };
+                    OnPreparePropertyItem(new PropertyItemEventArgs { PropertyItem = item });
+                    TextBlock caption = new TextBlock { Text = item.DisplayName, Margin = new Thickness(2, 2, 6, 2) };
+                    TextBox value = new TextBox { IsReadOnly = property.IsReadOnly };
+                    value.SetBinding(TextBox.TextProperty, new Binding(property.Name)
+                    {
+                        Source = selected,
+                        Mode = property.IsReadOnly ? BindingMode.OneWay : BindingMode.TwoWay
+                    });
+                    rows.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                    Grid.SetRow(caption, rows.RowDefinitions.Count - 1);
+                    Grid.SetRow(value, rows.RowDefinitions.Count - 1);
+                    Grid.SetColumn(value, 1);
+                    rows.Children.Add(caption);
+                    rows.Children.Add(value);
+                }
+            }
+            Content = new ScrollViewer { Content = rows, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
         }
     }
 }

@@ -44,7 +44,7 @@ namespace RenveLix.View
         /// The match is on the exact type, so subclasses are not matched. This returns null when
         /// the search reaches the root.
         /// </summary>
-        private static DependencyObject VisualUpwardSearch<T>(DependencyObject source)
+        internal static DependencyObject VisualUpwardSearch<T>(DependencyObject source)
         {
             // GetParent throws for elements that are not visuals; such sources count as not found.
             try

@@ -1,5 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
 using RenveLix.Messages;
 using RenveLix.ViewModel;
 using RenveLix.ViewModel.DockingManagerVMModules;
@@ -53,6 +55,19 @@ namespace RenveLix.View
                 node.IsSelected = true;
             }
             Main.SelectChangedCommand.Execute(e);
+        }
+
+        /// <summary>
+        /// A right-click selects the node under the mouse first, as the module dialogs do, so the
+        /// context menu acts on that node.
+        /// </summary>
+        private void ProjectTree_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            if (CreateSubModuleWindows.VisualUpwardSearch<TreeViewItem>(e.OriginalSource as DependencyObject) is TreeViewItem item)
+            {
+                item.Focus();
+                e.Handled = true;
+            }
         }
 
         protected override void OnClosing(CancelEventArgs e)
