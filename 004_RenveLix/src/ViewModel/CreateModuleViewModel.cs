@@ -485,8 +485,8 @@ namespace RenveLix.ViewModel
                     else
                     {
                         // With nothing selected, the new module is appended, so it takes the slot
-                        // after all the existing slot modules.
-                        int total=_rootBaseNodeViewModel.Children.Where(l => l.Icon.Equals(@"Images/icon_support.png")).Count();
+                        // after all the existing modules, as an insert takes its position.
+                        int total=_rootBaseNodeViewModel.Children.Count();
                         if (!CheckSlotNumToEnd(total + 1, 1))
                         {
                             return;
