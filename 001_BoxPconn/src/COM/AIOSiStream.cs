@@ -44,10 +44,12 @@ namespace BoxPconn.COM
         /// <returns></returns>
         public byte[] ReadSync(int length)
         {
-            // MemoryStream.Read may return fewer bytes than requested, and the rest of the array
-            // then stays zero.
+            // MemoryStream.Read may return fewer bytes than requested, so the array is trimmed
+            // to the count actually read.
             byte[] a = new byte[length];
-            ss.Read(a, 0, length);
+            int read = ss.Read(a, 0, length);
+            if (read < length)
+                Array.Resize(ref a, read);
             return a;
         }
 
