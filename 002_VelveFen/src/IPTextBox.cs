@@ -142,6 +142,7 @@ namespace VelveFen
                     e.Handled = true;
                     return;
                 }
+                e.Handled = true;
             }
             OldText = Text;
         }

@@ -130,6 +130,7 @@ namespace RenveLix.Controls
                     e.Handled = true;
                     return;
                 }
+                e.Handled = true;
             }
             OldText = Text;
         }
