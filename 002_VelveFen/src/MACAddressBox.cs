@@ -147,9 +147,10 @@ namespace VelveFen
             {
                 return;
             }
-            // newValue must be non-null and contain at least five ":" separators. Fewer parts make
-            // the indexing below throw.
-            string[] array = newValue.Split(':');
+            // newValue may use any separator that MacRegex accepts. A null value counts as empty,
+            // and missing parts leave their boxes empty.
+            string[] array = Regex.Split(newValue ?? "", "[/\\s:-]");
+            Array.Resize(ref array, Math.Max(array.Length, 6));
 
             // A one-character part is padded, so "a" shows as "0a". An empty part leaves the box
             // empty.

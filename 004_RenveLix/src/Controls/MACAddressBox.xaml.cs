@@ -128,14 +128,14 @@ namespace RenveLix.Controls
 
         #region 依赖属性的Callback
         /// <summary>
-        /// Splits on ':' only, so addresses using '-', '/' or spaces land in the first field.
+        /// Splits on every separator that MacRegex accepts: '/', whitespace, ':' or '-'.
         /// </summary>
         protected void OnMacTextChanged(string oldValue, string newValue){
             if (_isInerSet){
                 return;
             }
 
-            var nums = (newValue ?? string.Empty).Split(':');
+            var nums = Regex.Split(newValue ?? string.Empty, "[/\\s:-]");
             // Pads a short split with nulls so the six indexed reads stay in range; a null or
             // empty entry clears its field.
             if (nums.Length < 6){
