@@ -54,9 +54,9 @@ namespace VelveFen
                 e.Handled = true;
             }
 
-            // Right moves on only when the caret is at the start, and it lands at the end of the
+            // Right moves on only when the caret is at the end, and it lands at the end of the
             // next box.
-            if (e.Key == Key.Right && this.CaretIndex == 0 && this.rTextBox != null)
+            if (e.Key == Key.Right && this.CaretIndex == this.Text.Length && this.rTextBox != null)
             {
                 this.rTextBox.Focus();
                 this.rTextBox.CaretIndex = this.rTextBox.Text.Length;
