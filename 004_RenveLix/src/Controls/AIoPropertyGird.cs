@@ -33,7 +33,7 @@ namespace RenveLix.Controls
                     PropertyItem.DisplayName = "";
                 }
                 //判断是否是资源字典
-                if (!PropertyItem.DisplayName.Contains("resource"))
+                if (!PropertyItem.DisplayName.Contains("resource") && PropertyItem.DisplayName != "PropMudb")
                 {
                     //多语言资源从字典中取值
                     try
