@@ -54,8 +54,8 @@ namespace RenveLix.Controls
                 e.Handled           = true;
             }
 
-            // Right moves only when the caret is at index 0, not at the end of the text.
-            if (e.Key == Key.Right && CaretIndex == 0 && rTextBox != null){
+            // Right moves only when the caret is at the end of the text.
+            if (e.Key == Key.Right && CaretIndex == Text.Length && rTextBox != null){
                 rTextBox.Focus();
                 rTextBox.CaretIndex = rTextBox.Text.Length;
                 e.Handled           = true;
