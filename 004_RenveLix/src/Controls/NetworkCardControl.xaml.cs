@@ -173,6 +173,8 @@ namespace RenveLix.Controls
                             // updated in place rather than added twice.
                             info.IPandMAC.MAC = interfaces_network.GetPhysicalAddress().GetAddressBytes();
                             info.Description = interfaces_network.Description;
+                            Dispatcher.Invoke(() =>
+                            {
                             // Lazy query, re-run by Any and again by FirstOrDefault, both against
                             // the shared collection.
                             IEnumerable<NetcardInfo> result = NetworkCardList.Where(m => ByteEquals(m.IPandMAC.MAC, info.IPandMAC.MAC));
@@ -199,6 +201,7 @@ namespace RenveLix.Controls
                                 //添加
                                 NetworkCardList.Add(info);
                             }
+                            });
                         }
                     }
                     catch
