@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
@@ -134,8 +135,8 @@ namespace RenveLix.Controls
             if (!string.IsNullOrEmpty(Text) && !Text.Equals("0x") && !string.IsNullOrEmpty(Text.Replace("0x", "")))
             {
                 // Parsed as hex; e.g. "1FF" gives 511, which is clamped to "FF".
-                int value = Convert.ToInt32(Text.Replace("0x", ""), 16);
-                if (value > 255)
+                int value;
+                if (int.TryParse(Text.Replace("0x", ""), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value) && value > 255)
                 {
                     this.Text = "FF";
                 }
