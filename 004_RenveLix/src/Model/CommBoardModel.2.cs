@@ -729,11 +729,11 @@ namespace RenveLix.Model
                                     {
                                         if (exoIndex <= 0xFE)
                                         {
-                                            // Board-level output bits put an extra "Q" before the
-                                            // output bit prefix. Module and submodule outputs
-                                            // further down use the prefix as it is.
-                                            normalAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.Text, "Q" + eds_io_bool_address_pd_e3_prefix, "Q" + exoIndex.ToString("X2"), "bit", (uint)(i % 8)));
-                                            edsAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.Text, "Q" + eds_io_bool_address_pd_e3_prefix, "Q" + exoIndex.ToString("X2"), "bit", (uint)(i % 8)));
+                                            // Board-level output bits use the output bit prefix as
+                                            // it is, like the module and submodule outputs further
+                                            // down.
+                                            normalAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.Text, eds_io_bool_address_pd_e3_prefix, "Q" + exoIndex.ToString("X2"), "bit", (uint)(i % 8)));
+                                            edsAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.Text, eds_io_bool_address_pd_e3_prefix, "Q" + exoIndex.ToString("X2"), "bit", (uint)(i % 8)));
                                         }
                                         // Past the limit, an unnamed output bit item adds nothing
                                         // to either list, unlike the input side.
@@ -745,8 +745,8 @@ namespace RenveLix.Model
                                         {
                                             if (exoIndex <= 0xFE)
                                             {
-                                                normalAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.BitDataItem[i].Text, "Q" + eds_io_bool_address_pd_e3_prefix, "Q" + (exoIndex + i / 8).ToString("X2"), "bit", (uint)((i) % 8)));
-                                                edsAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.BitDataItem[i].Text, "Q" + eds_io_bool_address_pd_e3_prefix, "Q" + (exoIndex + i / 8).ToString("X2"), "bit", (uint)((i) % 8)));
+                                                normalAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.BitDataItem[i].Text, eds_io_bool_address_pd_e3_prefix, "Q" + (exoIndex + i / 8).ToString("X2"), "bit", (uint)((i) % 8)));
+                                                edsAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.BitDataItem[i].Text, eds_io_bool_address_pd_e3_prefix, "Q" + (exoIndex + i / 8).ToString("X2"), "bit", (uint)((i) % 8)));
                                             }
                                             else
                                             {
@@ -761,7 +761,7 @@ namespace RenveLix.Model
                                             // entry each, with the item text and their own byte
                                             // and bit. Two named bits in a 1-byte item therefore
                                             // add six such rows.
-                                            edsAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.Text, "Q" + eds_io_bool_address_pd_e3_prefix, "Q" + (exoIndex + i / 8).ToString("X2"), "bit", (uint)((i) % 8)));
+                                            edsAddressItems.Add(new AddressItem(0, SlotNum + ("_") + DisplayName, SlotNum + ("_") + EnglishName + ("_") + output.EDSText, output.Text, eds_io_bool_address_pd_e3_prefix, "Q" + (exoIndex + i / 8).ToString("X2"), "bit", (uint)((i) % 8)));
                                         }
                                     }
                                 }
@@ -811,9 +811,10 @@ namespace RenveLix.Model
 
                 foreach (var item in Modules)
                 {
-                    // Only the module's normal list is cleared here. Its EDS list is replaced
+                    // Both module lists are cleared here. The EDS list is also replaced
                     // below when the module has IoData.
                     item.AddressItems.Clear();
+                    item.EDSAddressItems?.Clear();
                     if (item.ModuleID != 0x01)
                     {
                         ObservableCollection<AddressItem> normalAddressItems = new ObservableCollection<AddressItem>();
@@ -833,10 +834,10 @@ namespace RenveLix.Model
                                                 if (exiIndex <= 0xFE)
                                                 {
                                                     // For module inputs with no named bits, the tag uses
-                                                    // the decimal ToString(), so exiIndex 10 gives
-                                                    // "I10". The kind is "i" rather than "bit".
-                                                    normalAddressItems.Add(new AddressItem(0, item.SlotNum + ("_") + item.DisplayName, item.SlotNum + ("_") + item.EnglishName + ("_") + input.EDSText, input.Text, eds_io_bool_address_el_e3_prefix, "I" + exiIndex.ToString(), "i", (uint)(i % 8)));
-                                                    edsAddressItems.Add(new AddressItem(0, item.SlotNum + ("_") + item.DisplayName, item.SlotNum + ("_") + item.EnglishName + ("_") + input.EDSText, input.Text, eds_io_bool_address_el_e3_prefix, "I" + exiIndex.ToString(), "i", (uint)(i % 8)));
+                                                    // the hex ToString("X2"), so exiIndex 10 gives
+                                                    // "I0A". The kind is "i" rather than "bit".
+                                                    normalAddressItems.Add(new AddressItem(0, item.SlotNum + ("_") + item.DisplayName, item.SlotNum + ("_") + item.EnglishName + ("_") + input.EDSText, input.Text, eds_io_bool_address_el_e3_prefix, "I" + exiIndex.ToString("X2"), "i", (uint)(i % 8)));
+                                                    edsAddressItems.Add(new AddressItem(0, item.SlotNum + ("_") + item.DisplayName, item.SlotNum + ("_") + item.EnglishName + ("_") + input.EDSText, input.Text, eds_io_bool_address_el_e3_prefix, "I" + exiIndex.ToString("X2"), "i", (uint)(i % 8)));
                                                 }
                                                 break;
                                             }
@@ -915,9 +916,9 @@ namespace RenveLix.Model
                                                 if (exoIndex <= 0xFE)
                                                 {
                                                     // Module outputs with no named bits also use the
-                                                    // decimal tag and the "i" kind.
-                                                    normalAddressItems.Add(new AddressItem(0, item.SlotNum + ("_") + item.DisplayName, item.SlotNum + ("_") + item.EnglishName + ("_") + output.EDSText, output.Text, eds_io_bool_address_pd_e3_prefix, "Q" + exoIndex.ToString(), "i", (uint)(i % 8)));
-                                                    edsAddressItems.Add(new AddressItem(0, item.SlotNum + ("_") + item.DisplayName, item.SlotNum + ("_") + item.EnglishName + ("_") + output.EDSText, output.Text, eds_io_bool_address_pd_e3_prefix, "Q" + exoIndex.ToString(), "i", (uint)(i % 8)));
+                                                    // hex tag and the "i" kind.
+                                                    normalAddressItems.Add(new AddressItem(0, item.SlotNum + ("_") + item.DisplayName, item.SlotNum + ("_") + item.EnglishName + ("_") + output.EDSText, output.Text, eds_io_bool_address_pd_e3_prefix, "Q" + exoIndex.ToString("X2"), "i", (uint)(i % 8)));
+                                                    edsAddressItems.Add(new AddressItem(0, item.SlotNum + ("_") + item.DisplayName, item.SlotNum + ("_") + item.EnglishName + ("_") + output.EDSText, output.Text, eds_io_bool_address_pd_e3_prefix, "Q" + exoIndex.ToString("X2"), "i", (uint)(i % 8)));
                                                 }
                                                 break;
                                             }
