@@ -101,6 +101,11 @@ namespace RenveLix.Tests
             board.AddModule(0x3001);
             Assert.True(board.CheckSlotAndPower(ao2));
             Assert.Equal(new byte[] { 1, 2, 3, 0 }, board.Modules.Select(m => m.SlotNum));
+
+            // A list of single slots and ranges allows both.
+            Assert.True(board.CheckSlotNum(1, "1 3-5"));
+            Assert.True(board.CheckSlotNum(4, "1 3-5"));
+            Assert.False(board.CheckSlotNum(2, "1 3-5"));
         }
 
         [Fact]
@@ -146,6 +151,11 @@ namespace RenveLix.Tests
             Exception bit = Assert.ThrowsAny<Exception>(() => diagnostics.Datas = new byte[] { 2 });
             Assert.Equal(string.Format(CnifLibX.ProjectBill.GetCharInfo("10012", "368"), 0, 2), bit.Message);
             Assert.Equal(new byte[] { 0x20, 0x03, 1, 0 }, board.VirtualSubmoduleItem.ConfigDatas);
+
+            // The coupler's address is kept only when all of it is an IPv4 address.
+            board.IPAddress = "192.168.0.10";
+            board.IPAddress = "192.168.0.300";
+            Assert.Equal("192.168.0.10", board.IPAddress);
         }
 
         [Fact]

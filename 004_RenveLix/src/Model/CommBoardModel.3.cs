@@ -112,7 +112,7 @@ namespace RenveLix.Model
             {
                 if (value == null)
                     return;
-                Regex reg = new Regex(@"((2(5[0-5]|[0-4]\d))|[0-1]?\d{1,2})(\.((2(5[0-5]|[0-4]\d))|[0-1]?\d{1,2})){3}");
+                Regex reg = new Regex(@"^((2(5[0-5]|[0-4]\d))|[0-1]?\d{1,2})(\.((2(5[0-5]|[0-4]\d))|[0-1]?\d{1,2})){3}$");
                 if (value != "" && reg.IsMatch(value))
                 {
                     _ipAddress = value;
@@ -301,10 +301,10 @@ namespace RenveLix.Model
 
                 try
                 {
-                    // A second pass reads every token as a single number. Any range token makes
-                    // Convert throw, so arrayA stays empty and only the ranges count. For "1 3-5",
-                    // slot 1 is then rejected while 3, 4 and 5 are accepted.
-                    arrayA = toSplit.Split(' ').Where(p => !string.IsNullOrWhiteSpace(p)).Select(p => Convert.ToInt32(p)).ToArray();//得到数字列表
+                    // A second pass reads every token that is a single number; range tokens are
+                    // skipped here and counted through the ranges. For "1 3-5", slot 1 and slots
+                    // 3, 4 and 5 are accepted.
+                    arrayA = toSplit.Split(' ').Where(p => !string.IsNullOrWhiteSpace(p) && int.TryParse(p, out _)).Select(p => Convert.ToInt32(p)).ToArray();//得到数字列表
                 }
                 catch
                 {
