@@ -233,9 +233,13 @@ namespace RenveLix.Model
             SubmoduleModel SubModules1 = SubModules[(Slot1 - 1)];
             SubmoduleModel SubModules2 = SubModules[(Slot2 - 1)];
             // If a submodule is not listed in UseableSubmodules, FirstOrDefault returns null and
-            // the AllowedInSubslots access below throws.
+            // the exchange is reported as unsupported.
             UseableSubmoduleItemRef query1 = ModuleItem.UseableSubmodules.Where(m => SubModules1.SubmoduleItemItem.ID == m.SubmoduleItemTarget).FirstOrDefault();
             UseableSubmoduleItemRef query2 = ModuleItem.UseableSubmodules.Where(m => SubModules2.SubmoduleItemItem.ID == m.SubmoduleItemTarget).FirstOrDefault();
+            if (query1 == null || query2 == null)
+            {
+                return CheckSupportSubModule(SubModules1, true) && CheckSupportSubModule(SubModules2, true);
+            }
 
             // 检查设备是否支持交换设备  
             if (!(CheckSubSlotNum(Slot2 + 1, query1.AllowedInSubslots)))
