@@ -221,6 +221,10 @@ namespace RenveLix.Tests
             board.IPAddress = ip;
             board.UploadAllParamsForProjectAsync().Wait();
             Assert.Equal(new byte[] { 1, 0, 0, 0 }, board.VirtualSubmoduleItem.ConfigDatas);
+
+            // A module that can't be read fails the read, rather than giving the modules before it.
+            standIn.Station.Modules[2].Submodules.Clear();
+            Assert.ThrowsAny<Exception>(() => project.ReadAllFunctionDataAsync().Result);
         }
     }
 }

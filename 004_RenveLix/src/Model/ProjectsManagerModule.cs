@@ -249,10 +249,10 @@ namespace RenveLix.Model
             }
             catch (Exception ex)
             {
-                // Errors are logged and swallowed, so the caller gets the entries read so far and
-                // cannot tell a partial read from a full one.
+                // Errors are logged and passed on to the caller, so a partial read is not returned
+                // as a full one.
                 Logger.Error(String.Format(LanguageSetting.AIOStringInfo.UploadModuleFunctionData, ""), ex.Message);
-                return functionList;
+                throw;
             }
 
         }
