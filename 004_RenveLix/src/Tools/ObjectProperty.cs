@@ -27,7 +27,7 @@ namespace RenveLix.Tools
                 System.Reflection.BindingFlags.Instance);
             // Writes straight into the attribute instance, so anything that later reads this
             // descriptor's Browsable value, such as a PropertyGrid, sees the new value.
-            FieldInfo.SetValue(attributeCollection[type], visible);
+            FieldInfo.SetValue(MyOwnAttribute(properties[propertyName], type), visible);
         }
 
         /// <summary>
@@ -67,7 +67,7 @@ namespace RenveLix.Tools
                 System.Reflection.BindingFlags.Instance |System.Reflection.BindingFlags.CreateInstance);
             // Changes the ReadOnly value seen through this descriptor's attribute. The property's
             // setter is not affected.
-            FieldInfo.SetValue(attributeCollection[type], readOnly);
+            FieldInfo.SetValue(MyOwnAttribute(properties[propertyName], type), readOnly);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace RenveLix.Tools
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.CreateInstance);
             // Whatever string is written here, null included, is what the descriptor's DisplayName
             // attribute then holds.
-            FieldInfo.SetValue(attributeCollection[type], displayName);
+            FieldInfo.SetValue(MyOwnAttribute(properties[propertyName], type), displayName);
         }
 
         /// <summary>
@@ -123,6 +123,24 @@ namespace RenveLix.Tools
             var FieldInfo = type.GetField("", System.Reflection.BindingFlags.NonPublic |
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.CreateInstance);
             return (string)FieldInfo.GetValue(attributeCollection[type]);
+        }
+
+        private static Attribute MyOwnAttribute(PropertyDescriptor descriptor, Type type)
+        {
+            Attribute current = descriptor.Attributes[type];
+            foreach (System.Reflection.FieldInfo shared in type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+            {
+                if (!ReferenceEquals(shared.GetValue(null), current))
+                    continue;
+                var arrayProperty = typeof(MemberDescriptor).GetProperty("AttributeArray", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                var list = new System.Collections.Generic.List<Attribute>((Attribute[])arrayProperty.GetValue(descriptor, null));
+                list.RemoveAll(a => type.IsInstanceOfType(a));
+                Attribute copy = (Attribute)typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(current, null);
+                list.Add(copy);
+                arrayProperty.SetValue(descriptor, list.ToArray(), null);
+                return copy;
+            }
+            return current;
         }
 
     }
