@@ -34,13 +34,14 @@ namespace RenveLix.Tools
                 }
                 
                 var toName = toPath;
-                // Select is lazy, so every Sum or Max below opens the files again.
-                var files = fileNames.Select(f => Image.FromFile(f));
+                // The files are opened once here and released after the sizes are read.
+                var files = fileNames.Select(f => Image.FromFile(f)).ToList();
                 int width = mergeType == ImageMergeOrientation.Horizontal ? files.Sum(img => img.Width) : files.Max(img => img.Width);
                 // Horizontal joins add up the widths and use the tallest height. Vertical joins do
                 // the reverse. For 200x100 and 300x150 joined horizontally at a scale of 1, the
                 // canvas is 500 x 150.
                 int height = mergeType == ImageMergeOrientation.Vertical ? files.Sum(img => img.Height) : files.Max(img => img.Height);
+                files.ForEach(img => img.Dispose());
                 width = (int)(width * dpiX);
                 height = (int)(height * dpiY);
                 Bitmap outImg = new Bitmap(width, height);
