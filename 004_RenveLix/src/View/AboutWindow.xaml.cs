@@ -46,14 +46,15 @@ namespace RenveLix.View
                 this.TbTel.Visibility = Visibility.Collapsed;
                 this.TbName_CompanyTel.Visibility = Visibility.Collapsed;
             }
-            if (TextInfoResource.CnifResource.Website?.Replace(" ", "") != "")
+            if (!string.IsNullOrEmpty(TextInfoResource.CnifResource.Website?.Replace(" ", "")))
             {
                 this.TbWebSite.Visibility = Visibility.Visible;
                 this.TbName_CompanyWebsite.Visibility = Visibility.Visible;
                 this.TbRun.Text = TextInfoResource.CnifResource.Website;
-                // The website string must form an absolute URI here, or the Uri constructor throws
-                // out of the window's constructor.
-                this.BlogHl.NavigateUri = new Uri(TextInfoResource.CnifResource.Website);
+                // The link target is set only when the website string forms an absolute URI.
+                Uri webUri;
+                if (Uri.TryCreate(TextInfoResource.CnifResource.Website, UriKind.Absolute, out webUri))
+                    this.BlogHl.NavigateUri = webUri;
             }
             else
             {
