@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
 using RenveLix.Tools;
@@ -45,7 +46,7 @@ namespace RenveLix.View
                                    // single dropped file is used as a real path below.
                                    string filePaths = string.Join(Environment.NewLine, droper.DropFilePaths);
                                    // The extension check ignores case, so ".GSD" is accepted too.
-                                   if (Path.GetExtension(filePaths).ToLower() == ".gsd")
+                                   if (droper.DropFilePaths.Count() == 1 && Path.GetExtension(filePaths).ToLower() == ".gsd")
                                    {
                                        string fileName = Path.GetFileName(filePaths);
                                        // The target path is built by plain concatenation, so
