@@ -48,7 +48,7 @@ namespace RenveLix.View.DockingManagerVMViews
         {
            Dispatcher.Invoke(new Action(() =>
             {
-                this.DataContext = toolMenuView;
+                StackPanel_Button.DataContext = toolMenuView;
                 if (null != toolMenuView)
                 {
                     AutoGenControl(toolMenuView);

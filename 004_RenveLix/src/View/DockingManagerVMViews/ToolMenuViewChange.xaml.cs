@@ -71,7 +71,7 @@ namespace RenveLix.View.DockingManagerVMViews
         {
             this.Dispatcher.Invoke(new System.Action(() =>
             {
-                this.DataContext = toolMenuView;
+                StackPanel_Button.DataContext = toolMenuView;
                 if (toolMenuView != null)
                 {
                     AutoGenControl(toolMenuView);
