@@ -193,7 +193,7 @@ namespace RenveLix.ViewModel
 
         public void SetAdmin()
         {
-            SetAdmin(Password);
+            SetAdmin(Password ?? "");
         }
 
         public void SetAdmin(string password)
@@ -580,7 +580,7 @@ namespace RenveLix.ViewModel
 
         private void ReflishWhileDown()
         {
-            if (UpdateFileObject != null)
+            if (UpdateFileObject != null && UpLoadModuleInfos != null)
             {
                 // The file object's handler is detached while its marks are rewritten, so
                 // DoPropertyChanged does not re-enter ReflishWhileDown1.
@@ -602,7 +602,7 @@ namespace RenveLix.ViewModel
         //在删除调整隐藏勾选时候的根据FiledmoduleInformation生成一个勾选UpLoadModuleInfos
         private void ReflishWhileDown1()
         {
-            if (UpLoadModuleInfos != null)
+            if (UpLoadModuleInfos != null && UpdateFileObject != null)
             {
                 foreach (var item in UpLoadModuleInfos)
                 {
@@ -611,10 +611,10 @@ namespace RenveLix.ViewModel
                     {
                         item.PropertyChanged -= ModuleInfo_PropertyChanged;
      
-                    }
-                    item.WhileDown = UpdateFileObject.UpgradeMarks[(int)item.SlotNumber];
+                        item.WhileDown = UpdateFileObject.UpgradeMarks[(int)item.SlotNumber];
 
-                    item.PropertyChanged += ModuleInfo_PropertyChanged;
+                        item.PropertyChanged += ModuleInfo_PropertyChanged;
+                    }
                 }
                 RaisePropertyChanged(() => UpLoadModuleInfos);
             }
