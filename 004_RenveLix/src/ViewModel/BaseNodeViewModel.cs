@@ -105,9 +105,8 @@ namespace RenveLix.ViewModel
             get { return isExpanded; }
             set
             {
-                // Not notified; a bound tree keeps its expansion state only if it writes back
-                // through the binding.
                 isExpanded = value;
+                RaisePropertyChanged("IsExpanded");
             }
         }
 
