@@ -71,13 +71,15 @@ namespace RenveLix.ViewModel
                 return;
             }
 
-            // Repeats the query from the try block; from here on the profile chain is used outside
-            // the guard.
+            // Repeats the query from the try block; the entries below are built under a second
+            // guard.
             items = from m in GSDPro.PubFile._iSo15745Profile.ProfileBody.ApplicationProcess.DeviceAccessPointList
                     select m;
 
             // Only access points that are present produce entries; an empty list leaves the dialog
             // list empty.
+            try
+            {
             if (GSDPro.PubFile._iSo15745Profile.ProfileBody.ApplicationProcess.DeviceAccessPointList.Any())
             {
                 List<GSDPro.DeviceAccessPointItem> tmpItemList = items.ToList();
@@ -99,6 +101,12 @@ namespace RenveLix.ViewModel
                     DevAccessPointItemList.Add(deviceAccessPointItem);
 
                 }
+            }
+            }
+            catch
+            {
+                System.Windows.Forms.MessageBox.Show(LanguageSetting.AIOStringInfo.GSDError, LanguageSetting.AIOStringInfo.Tips);
+                DialogResult = false;
             }
         }
 
