@@ -377,9 +377,8 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 				if (id / 4 <= 32)
 				{
 					// Unlike the comm boards, the base and id / 4 are added as integers and
-					// printed in decimal after "0x", e.g. id 5 gives 640 + 1 = 641, so "0x641";
-					// the "0x" prefix does not make the number hex.
-					offset = dataOffsetStr + (c18xxOffset[id % 4] + id / 4).ToString("d02");
+					// printed in hex after "0x", e.g. id 5 gives 640 + 1 = 641, so "0x281".
+					offset = dataOffsetStr + (c18xxOffset[id % 4] + id / 4).ToString("X2");
 				}
 
 				string nodeCnfg = "Analog" + id.ToString("d02") + "_Config";
