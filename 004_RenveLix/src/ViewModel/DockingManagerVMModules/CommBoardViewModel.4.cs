@@ -275,9 +275,8 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         {
             List<string> result = new List<string>();
 
-            // The filter leaves out the "General" and "Implementation" groups, so the result holds
-            // the other groups, each key followed by its lines.
-            var query = groupDic.Where((v) => v.Key != "General" && v.Key != "Implementation");
+            // The result holds every group, each key followed by its lines.
+            var query = groupDic.AsEnumerable();
 
             foreach (var item in query)
             {
@@ -419,9 +418,9 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             {
                 foreach (var node in ChDict)
                 {
-                    // The key must be exactly "Slot(" + prefix + ")" for this to match. Only the
+                    // The key must equal the prefix exactly for this to match. Only the
                     // first NextChnClass line in that entry is replaced.
-                    if (node.Key.Equals("Slot" + "(" + item.Prefix + ")"))
+                    if (node.Key.Equals(item.Prefix))
                     {
                         for (int j = 0; j < node.Value.Count; j++)
                         {
@@ -435,7 +434,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                         }
                     }
 
-                    if (node.Key.Equals("Slot" + "(" + item.Prefix + ")1Axx"))
+                    if (node.Key.Equals(item.Prefix + "1Axx"))
                     {
                         for (int j = 0; j < node.Value.Count; j++)
                         {
@@ -507,7 +506,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                 if (!item.Key.Contains("),Ch("))
                 {
                     diNumberCounter++;
-                    string name = "Connection " + item.Key.Replace("Slot(", "").Replace(")", "");
+                    string name = "Connection " + item.Key.Replace("Slot (", "").Replace("Slot(", "").Replace(")", "");
                     connectsData.Add(diNumberCounter.ToString() + "=" + name);
                 }
             }
