@@ -24,7 +24,16 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
                 { return; }
                 CommBoard.OpenPort();
 
-                bool _match = await CommBoard.IsDeviceMatchForOnlineAsync();
+                bool _match;
+                try
+                {
+                    _match = await CommBoard.IsDeviceMatchForOnlineAsync();
+                }
+                catch
+                {
+                    CommBoard.Dispose();
+                    throw;
+                }
                 if (_match)
                 {
                     Image.AIoInfo.ModuleName = CommBoard.DisplayName;
