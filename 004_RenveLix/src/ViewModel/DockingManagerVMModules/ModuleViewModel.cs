@@ -1054,12 +1054,12 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             string newPath = string.Empty;
             string exePath = string.Empty;
             string languageSet = string.Empty; 
-            // The install path comes from a registry value under HKLM\SOFTWARE. When that key
-            // cannot be opened, a DP folder under the application directory is used instead.
+            // The install path comes from a registry value under HKLM\SOFTWARE. When that value
+            // is missing, a DP folder under the application directory is used instead.
             RegistryKey soft = Registry.LocalMachine.OpenSubKey(@"SOFTWARE", false);
-            if (soft != null)
+            string insPath = soft == null ? string.Empty : Convert.ToString(soft.GetValue(@"Melvilor_FA_BladeIO", ""));
+            if (!string.IsNullOrEmpty(insPath))
             {
-                string insPath = soft.GetValue(@"Melvilor_FA_BladeIO", "").ToString();
                 exePath = insPath + @"\\DP_BladeIO_CONFIG\\DP_BladeIOConfig.exe";
                 languageSet = insPath + @"\\config\\languageset.ini";
             }
