@@ -96,8 +96,7 @@ namespace RenveLix.ViewModel
             // Slot 0 holds the communication board; every other slot holds an I/O module.
             var ss = searchInfos.Where(m => m.SlotNum == 0);
 
-            // An empty search result has no slot 0 entry and ends here with an exception rather
-            // than a message.
+            // An empty search result has no slot 0 entry and ends here with a message.
             if (ss.Any())
             {
                 var info = ss.FirstOrDefault();
@@ -143,9 +142,12 @@ namespace RenveLix.ViewModel
                         try
                         {
                             var moduleName = ByteToolsHelper.GetString(searchInfo.DeviceName);
-                            // FindModuleItem is used without a null check, so a module accepted
-                            // above as unknown fails here and lands in the catch.
-                            var commConfigConfirm = PubFile._iSo15745Profile.FindModuleItem(searchInfo.ModuleID).ModuleInfo.ConfigConfirm;
+                            // A module accepted above as unknown has no catalogue entry, so it is
+                            // left out of the import.
+                            var moduleItem = PubFile._iSo15745Profile.FindModuleItem(searchInfo.ModuleID);
+                            if (moduleItem == null)
+                                continue;
+                            var commConfigConfirm = moduleItem.ModuleInfo.ConfigConfirm;
                             var moduleInfoTemp = new ModuleInfoTemp(moduleName, searchInfo.ModuleID, commConfigConfirm);
                             infos.Add(moduleInfoTemp);
                         }
@@ -172,7 +174,7 @@ namespace RenveLix.ViewModel
             }
             else
             {
-                throw new Exception("Commboard not found!");
+                MessageBox.Show("Commboard not found!");
             }
         }
 
