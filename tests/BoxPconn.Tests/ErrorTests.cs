@@ -10,7 +10,7 @@ using Xunit;
 namespace BoxPconn.Tests
 {
     /// <summary>
-    /// B10: what goes wrong reaches the caller as an exception with its text.
+    /// What goes wrong reaches the caller as an exception with its text.
     /// </summary>
     [Collection("Station port")]
     public class ErrorTests : IDisposable

@@ -14,7 +14,7 @@ using Xunit;
 namespace BoxPconn.Tests
 {
     /// <summary>
-    /// Jobs B1-B9 through AIODevice against the station stand-in on 127.0.0.1:1024; the station
+    /// The library's jobs through AIODevice against the station stand-in on 127.0.0.1:1024; the station
     /// file is tests' copy of stubs/DeviceStandIn/station.json.
     /// </summary>
     [Collection("Station port")]
@@ -37,7 +37,7 @@ namespace BoxPconn.Tests
         }
 
         [Fact]
-        public void B1_OpenAndCloseTcpLink()
+        public void OpenAndCloseTcpLink()
         {
             Assert.True(device.IsOpened);
             device.ClosePort();
@@ -47,7 +47,7 @@ namespace BoxPconn.Tests
         }
 
         [Fact]
-        public void B1_OpenAndCloseSerialLink()
+        public void OpenAndCloseSerialLink()
         {
             string dir = Directory.CreateTempSubdirectory().FullName;
             string host = Path.Combine(dir, "host"), station = Path.Combine(dir, "station");
@@ -78,7 +78,7 @@ namespace BoxPconn.Tests
         }
 
         [Fact]
-        public void B2_ReadBasicInfo()
+        public void ReadBasicInfo()
         {
             BladeIOBasicInfoDataStruct info = device.GetModuleBasicInfo(3, AI4);
             Assert.Equal(3u, info.SlotNum);
@@ -90,7 +90,7 @@ namespace BoxPconn.Tests
         }
 
         [Fact]
-        public void B3_ReadFunctionInfo()
+        public void ReadFunctionInfo()
         {
             BladeIOFunctionDataStruct coupler = device.GetModuleFunctionInfo(0, 0);
             Assert.Equal(6u, coupler.ModuleCount);
@@ -107,7 +107,7 @@ namespace BoxPconn.Tests
         }
 
         [Fact]
-        public void B4_WriteFunctionLayout()
+        public void WriteFunctionLayout()
         {
             byte[] name = Encoding.UTF8.GetBytes("Mixed").MyByteToSpecialLen(32);
             device.WriteFunctionStar(6);
@@ -124,13 +124,13 @@ namespace BoxPconn.Tests
         }
 
         [Fact]
-        public void B5_ReadConfigData()
+        public void ReadConfigData()
         {
             Assert.Equal(new byte[] { 1, 0, 0, 0 }, device.GetConfigsDatas(0, Coupler, 0, 1, 4));
         }
 
         [Fact]
-        public void B6_WriteConfigDataAndFinish()
+        public void WriteConfigDataAndFinish()
         {
             byte[] config = { 1, 2, 3, 4, 5, 6, 7, 8 };
             device.SetConfigsDatas(3, 0, AI4, 1, config);
@@ -140,7 +140,7 @@ namespace BoxPconn.Tests
         }
 
         [Fact]
-        public void B7_ReadProcessData()
+        public void ReadProcessData()
         {
             ProcessData data = device.ReadProcessDatas(3, 0, AI4, 1, 0, 4, 0, 0, 0, 0, 0, 0);
             Assert.Equal(new byte[] { 0xE8, 0x03, 0, 0, 0xD0, 0x07, 0, 0 }, data.InputDatas);
@@ -151,7 +151,7 @@ namespace BoxPconn.Tests
         }
 
         [Fact]
-        public void B8_WriteProcessData()
+        public void WriteProcessData()
         {
             device.WriteProcessDatas(4, 0, AO2, 1, 0, 2, 0, 0, new byte[] { 0x34, 0x12, 0x78, 0x56 });
             ProcessData data = device.ReadProcessDatas(4, 0, AO2, 1, 0, 0, 0, 0, 0, 2, 0, 0);
@@ -159,7 +159,7 @@ namespace BoxPconn.Tests
         }
 
         [Fact]
-        public void B9_RestartDevice()
+        public void RestartDevice()
         {
             device.WriteProcessDatas(2, 0, DO16, 1, 2, 0, 0, 0, new byte[] { 0xFF, 0xFF, 0, 0 });
             device.RestartDevice();

@@ -16,7 +16,7 @@ using Xunit;
 namespace JaltaRix.Tests
 {
     /// <summary>
-    /// Jobs J1-J5 through the scan dialog's view model as 004 opens it, against the station
+    /// The scan dialog's jobs through the scan dialog's view model as 004 opens it, against the station
     /// stand-in. The station answers on 127.0.0.2, loopback as well, so that its TCP port cannot
     /// clash with the stand-in of BoxPconn.Tests on 127.0.0.1; the host sends from 127.0.0.1.
     /// </summary>
@@ -75,7 +75,7 @@ namespace JaltaRix.Tests
         }
 
         [Fact]
-        public void J1_ScanListsTheStation()
+        public void ScanListsTheStation()
         {
             UiThread.Run(vm.ScanCommand);
             Assert.Equal(new[] { 8967, 64321 }, vm.ScanInfos.Select(i => i.Port));
@@ -89,7 +89,7 @@ namespace JaltaRix.Tests
         }
 
         [Fact]
-        public void J2_Light()
+        public void Light()
         {
             UiThread.Run(vm.ScanCommand);
             UiThread.Run(vm.ScanInfos[0].LightCommand);
@@ -97,7 +97,7 @@ namespace JaltaRix.Tests
         }
 
         [Fact]
-        public void J3_ConfigNet_NextScanShowsTheNewSettings()
+        public void ConfigNet_NextScanShowsTheNewSettings()
         {
             UiThread.Run(vm.ScanCommand);
             vm.ScanInfos[0].IPString = "127.0.0.9";
@@ -111,7 +111,7 @@ namespace JaltaRix.Tests
         }
 
         [Fact]
-        public void J4_Reset()
+        public void Reset()
         {
             UiThread.Run(vm.ScanCommand);
             UiThread.Run(vm.ScanInfos[0].ResetCommand);
@@ -119,7 +119,7 @@ namespace JaltaRix.Tests
         }
 
         [Fact]
-        public void J5_OkHandsBackTheChosenStations()
+        public void OkHandsBackTheChosenStations()
         {
             UiThread.Run(vm.ScanCommand);
             vm.OKCommand.Execute(null);

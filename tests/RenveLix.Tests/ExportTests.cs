@@ -10,7 +10,7 @@ using Xunit;
 namespace RenveLix.Tests
 {
     /// <summary>
-    /// R16-R18: the exports of a built station. DoSaveMap, DoSaveDocument (MainViewModel) and
+    /// The exports of a built station. DoSaveMap, DoSaveDocument (MainViewModel) and
     /// DoExportEDS (CommBoardViewModel) reach the tree nodes, whose base holds a WPF type, so they
     /// can't run here; what runs beneath them is tested: the PDF writer with the shipped font, and
     /// the EDS export's entries and template.
@@ -21,7 +21,7 @@ namespace RenveLix.Tests
         public const uint EthernetIp = 0x1004;
 
         [Fact]
-        public void R17_DocumentPdfHoldsTheStationTable()
+        public void DocumentPdfHoldsTheStationTable()
         {
             CommBoardModel board = ModelTests.Station(ModelTests.Gateway);
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
@@ -51,7 +51,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R18_EthernetIpStationGivesTheEdsIndexesAndItsTemplateShips()
+        public void EthernetIpStationGivesTheEdsIndexesAndItsTemplateShips()
         {
             CommBoardModel board = ModelTests.Station(EthernetIp);
 

@@ -29,7 +29,7 @@ namespace RenveLix.Tests
     }
 
     /// <summary>
-    /// R2, R5-R8: the device description, the station rules, parameters and the address map,
+    /// The device description, the station rules, parameters and the address map,
     /// through the model classes as the program joins them.
     /// </summary>
     [Collection("Profile")]
@@ -62,7 +62,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R2_ShippedDescriptionLoadsAndItsFindersReturnItsItems()
+        public void ShippedDescriptionLoadsAndItsFindersReturnItsItems()
         {
             Assert.Equal("e3网关", Profile.GetTextByTextID(Profile.FindDeviceAccessPointItem(Gateway).ModuleInfo.Protocol.TextId));
             Assert.Equal("codesys从站", Profile.GetTextByTextID(Profile.FindDeviceAccessPointItem(Codesys).ModuleInfo.Protocol.TextId));
@@ -76,7 +76,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R5_SlotAndPowerRules()
+        public void SlotAndPowerRules()
         {
             CommBoardModel board = Coupler(Gateway);
             ModuleItem power = Profile.FindModuleItem(0x3001), ao2 = Profile.FindModuleItem(0x2004);
@@ -109,7 +109,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R6_SubslotRules()
+        public void SubslotRules()
         {
             ModuleModel carrier = Coupler(Gateway).AddModule(0x2005);
             SubmoduleItem di8 = Profile.FindSubModuleItem("SM_DI8"), do8 = Profile.FindSubModuleItem("SM_DO8");
@@ -131,7 +131,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R7_ParameterTextIsPackedIntoItsRecordAndRefusedOutOfRange()
+        public void ParameterTextIsPackedIntoItsRecordAndRefusedOutOfRange()
         {
             CommBoardModel board = Coupler(Gateway);
             RecordDataItemModel record = board.VirtualSubmoduleItem.RecordDataList[0];
@@ -159,7 +159,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R8_GatewayMapsBitsAndWords()
+        public void GatewayMapsBitsAndWords()
         {
             CommBoardModel board = Station(Gateway);
             AddressItem[] map = board.AddressItems.ToArray();
@@ -173,7 +173,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R8_MasterSlaveMapsBytesAndBitOffsets()
+        public void MasterSlaveMapsBytesAndBitOffsets()
         {
             CommBoardModel board = Station(MasterSlave);
             AddressItem[] di = board.Modules[0].AddressItems.ToArray();
@@ -188,7 +188,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R8_CodesysMapsEdsEntries()
+        public void CodesysMapsEdsEntries()
         {
             CommBoardModel board = Station(Codesys);
             AddressItem[] di = board.Modules[0].AddressItems.ToArray();

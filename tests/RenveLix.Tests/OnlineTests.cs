@@ -18,7 +18,7 @@ namespace RenveLix.Tests
     }
 
     /// <summary>
-    /// R12-R15: online work with a station, through the models beneath the tree's view models as
+    /// Online work with a station, through the models beneath the tree's view models as
     /// they call them, against the station stand-in on 127.0.0.3 (its station file is the
     /// stand-in's station.json, whose IP is set to that address).
     /// </summary>
@@ -116,7 +116,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R12_GoOnlinePollTheProcessImageAndGoOffline()
+        public void GoOnlinePollTheProcessImageAndGoOffline()
         {
             CommBoardModel board = Online();
             Assert.Equal("V1.2.0", new OnlineModuleInfo(board.BladeIOFunctionData, board.BladeIOBasicInfoData).SoftwareVersion);
@@ -131,7 +131,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R12_StationThatDoesNotMatchIsRefusedWithItsMessage()
+        public void StationThatDoesNotMatchIsRefusedWithItsMessage()
         {
             CommBoardModel board = Station();
             board.Modules.Move(0, 1);
@@ -141,7 +141,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R12_ReadTimeoutLeavesTheLinkOpenForTheNextPoll()
+        public void ReadTimeoutLeavesTheLinkOpenForTheNextPoll()
         {
             CommBoardModel board = Online();
             board.AIoDevice.ComStream.Timeout = 300;
@@ -154,7 +154,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R12_RestartedStationDropsTheLink()
+        public void RestartedStationDropsTheLink()
         {
             CommBoardModel board = Online();
             board.RestartDevice();
@@ -165,7 +165,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R13_ForcedOutputsAreWrittenAndTheNextPollReadsThemBack()
+        public void ForcedOutputsAreWrittenAndTheNextPollReadsThemBack()
         {
             CommBoardModel board = Online();
             IoDataModel outputs = new ProcessImageViewModel(board.Modules[1].VirtualSubmoduleItem).IoData;
@@ -182,7 +182,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R14_ParametersOfCouplerModuleAndSubmoduleGoDownAndComeBackUp()
+        public void ParametersOfCouplerModuleAndSubmoduleGoDownAndComeBackUp()
         {
             CommBoardModel board = Station(), read = Station();
             board.VirtualSubmoduleItem.RecordDataList[0].RefList[0].DatasText = "500";
@@ -205,7 +205,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R15_StationFoundByTheScanIsReadIntoAProject()
+        public void StationFoundByTheScanIsReadIntoAProject()
         {
             JaltaRix.ViewModel.ScanDeviceViewModel.BroadcastAddress = Address;
             ScanModuleViewModel scan = new ScanModuleViewModel();

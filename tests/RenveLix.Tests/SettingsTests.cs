@@ -16,7 +16,7 @@ namespace RenveLix.Tests
     }
 
     /// <summary>
-    /// R20 through GloableConfigManager as GloableConfigViewModel's OK and import and the next
+    /// The settings through GloableConfigManager as GloableConfigViewModel's OK and import and the next
     /// start call it (the view model's constructor needs WPF, so it can't run here). Each test
     /// starts from the defaults with its settings file and .gsd folder in a folder of its own.
     /// </summary>
@@ -48,7 +48,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R20_SavedSettingsAndTheImportedGsdAreWhatTheNextStartLoads()
+        public void SavedSettingsAndTheImportedGsdAreWhatTheNextStartLoads()
         {
             GloableConfigManager settings = GloableConfigManager.Instance;
             // Import: the file is copied into the .gsd folder, and the folder's list shows it.
@@ -74,7 +74,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R20_WithoutASettingsFileTheDefaultsStay()
+        public void WithoutASettingsFileTheDefaultsStay()
         {
             GloableConfigManager defaults = GloableConfigManager.Instance;
             GloableConfigManager.LoadConfig();

@@ -12,7 +12,7 @@ using Xunit;
 namespace RenveLix.Tests
 {
     /// <summary>
-    /// R19 through IUpdate as AIoUpdateViewModel's read command calls it (the view model's
+    /// The firmware updater's module read through IUpdate as AIoUpdateViewModel's read command calls it (the view model's
     /// constructor needs WPF, so its commands can't run here): SetInterface from the window's
     /// fields, then GetDeviceParam, against the station stand-in on 127.0.0.4:1024.
     /// </summary>
@@ -34,7 +34,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public async Task R19_ReadBoxIoReadsTheStationsModulesAndVersions()
+        public async Task ReadBoxIoReadsTheStationsModulesAndVersions()
         {
             using (new StandIn("station.json", Address))
             using (IUpdate update = Updater())
@@ -53,7 +53,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public async Task R19_StopOrNoStationEndsTheReadWithAnError()
+        public async Task StopOrNoStationEndsTheReadWithAnError()
         {
             using (new StandIn("station.json", Address))
             using (IUpdate update = Updater())

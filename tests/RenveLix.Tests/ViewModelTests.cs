@@ -17,7 +17,7 @@ namespace RenveLix.Tests
     public class ViewModelTests
     {
         [Fact]
-        public void R3_NewProjectDialogRefusesNamesItsRulesRefuse()
+        public void NewProjectDialogRefusesNamesItsRulesRefuse()
         {
             // OK itself shows a message box on failure, so it can't run here; the name rules can.
             CreateNewProjectVm dialog = new CreateNewProjectVm { ProjectName = "Line A" };
@@ -28,7 +28,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R7_UpdateAllValueCopiesTheSelectedValueToItsRecord()
+        public void UpdateAllValueCopiesTheSelectedValueToItsRecord()
         {
             ModuleModel ai4 = ModelTests.Coupler(ModelTests.Gateway).AddModule(0x2003);
             RefModel[] ranges = ai4.VirtualSubmoduleItem.RecordDataList[0].RefList.ToArray();
@@ -42,7 +42,7 @@ namespace RenveLix.Tests
         }
 
         [Fact]
-        public void R11_RenameDialogRenamesAStationNode()
+        public void RenameDialogRenamesAStationNode()
         {
             CommBoardModel board = ModelTests.Coupler(ModelTests.Gateway);
             RenameViewModel dialog = new RenameViewModel();
