@@ -10,7 +10,7 @@ namespace RenveLix.Controls
         #region 相关操作和属性
         private MACTextBox lTextBox;
         private MACTextBox rTextBox;
-        private int        aot;
+        private int        _macBytesOffSet;
 
         /// <summary>
         ///     定义与其他TextBox的关系
@@ -32,8 +32,8 @@ namespace RenveLix.Controls
         }
 
         public int MacBytesOffSet {
-            get { return aot; } 
-            private set { aot = value; }
+            get { return _macBytesOffSet; } 
+            private set { _macBytesOffSet = value; }
         }
         #endregion 
 

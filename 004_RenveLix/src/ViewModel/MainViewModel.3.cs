@@ -28,14 +28,14 @@ namespace RenveLix.ViewModel
         #region 静态变量
         #endregion
         #region 私有字段
-        private DockingManagerVMModules.AioNodeViewModel pf;
-        private ObservableCollection<MenuItemBase> ph;
-        private DockingManagerVMModules.AioNodeViewModel pi;
-        private ObservableCollection<DockingManagerVMModules.AioNodeViewModel> pj;
-        private ObservableCollection<MenuItemBase> pk;
-        private LogMessagesViewModel pl;
-        private DockingManagerVMModules.ToolMenuViewModel pm;
-        private RelayCommand<RoutedPropertyChangedEventArgs<object>> pn;
+        private DockingManagerVMModules.AioNodeViewModel _copyNode;
+        private ObservableCollection<MenuItemBase> _mainMenuItems;
+        private DockingManagerVMModules.AioNodeViewModel _currentSelected;
+        private ObservableCollection<DockingManagerVMModules.AioNodeViewModel> _projectList;
+        private ObservableCollection<MenuItemBase> _treeMenuItems;
+        private LogMessagesViewModel _logMessagesViewModel;
+        private DockingManagerVMModules.ToolMenuViewModel _toolMenuViewModel;
+        private RelayCommand<RoutedPropertyChangedEventArgs<object>> _selectChangedCommand;
         #endregion
 
         #region 构造器
@@ -46,8 +46,8 @@ namespace RenveLix.ViewModel
         /// </summary>
         public DockingManagerVMModules.AioNodeViewModel CopyNode
         {
-            get { return pf; }
-            private set { pf = value; }
+            get { return _copyNode; }
+            private set { _copyNode = value; }
         }
         #endregion
         #region 公有属性
@@ -56,48 +56,48 @@ namespace RenveLix.ViewModel
         /// </summary>
         public ObservableCollection<MenuItemBase> MainMenuItems
         {
-            get { return ph; }
-            private set { ph = value; }
+            get { return _mainMenuItems; }
+            private set { _mainMenuItems = value; }
         }
         /// <summary>
         /// 当前选中的项目
         /// </summary>
         public DockingManagerVMModules.AioNodeViewModel CurrentSelected
         {
-            get { return pi; }
-            set { pi = value; }
+            get { return _currentSelected; }
+            set { _currentSelected = value; }
         }
         /// <summary>
         /// 项目列表
         /// </summary>
         public ObservableCollection<DockingManagerVMModules.AioNodeViewModel> ProjectList
         {
-            get { return pj; }
-            set { pj = value; }
+            get { return _projectList; }
+            set { _projectList = value; }
         }
         /// <summary>
         /// 右键菜单实体
         /// </summary>
         public ObservableCollection<MenuItemBase> TreeMenuItems
         {
-            get { return pk; }
-            private set { pk = value; }
+            get { return _treeMenuItems; }
+            private set { _treeMenuItems = value; }
         }
         /// <summary>
         /// 日志消息列表
         /// </summary>
         public LogMessagesViewModel LogMessagesViewModel
         {
-            get { return pl; }
-            set { pl = value; }
+            get { return _logMessagesViewModel; }
+            set { _logMessagesViewModel = value; }
         }
         /// <summary>
         /// 工具菜单
         /// </summary>
         public DockingManagerVMModules.ToolMenuViewModel ToolMenuViewModel
         {
-            get { return pm; }
-            set { pm = value; }
+            get { return _toolMenuViewModel; }
+            set { _toolMenuViewModel = value; }
         }
         /// <summary>
         /// 错误日志实例
@@ -117,9 +117,9 @@ namespace RenveLix.ViewModel
         {
             get
             {
-                return pn;
+                return _selectChangedCommand;
             }
-            set { pn = value; }
+            set { _selectChangedCommand = value; }
         }
         /// <summary>
         /// 拖放事件

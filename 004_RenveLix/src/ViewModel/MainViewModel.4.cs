@@ -621,23 +621,23 @@ namespace RenveLix.ViewModel
             }
         }
 
-        private void po()
+        private void ShowNewProjectWindow()
         {
             var view = new CreateNewProjectWindow { DataContext = new CreateNewProjectVm { MainViewModel = this } };
             AIOMessage.Send(new ShowDialogWindowCommand(view));
         }
 
-        private void pp()
+        private void PasteClick()
         {
             DoPaste();
         }
 
-        private void pq()
+        private void ScanClick()
         {
             ScanDevice();
         }
 
-        private void pr()
+        private void ShowFirmwareUpdateWindow()
         {
             var view = new AioUpdateWindow();
             AIoUpdateViewModel vm = new AIoUpdateViewModel();
@@ -683,7 +683,7 @@ namespace RenveLix.ViewModel
         /// Accepts only a single dropped file with a project or device extension, compared in lower
         /// case.
         /// </summary>
-        private void ps(DragEventArgs e)
+        private void OpenDroppedProject(DragEventArgs e)
         {
             if (e.Data.GetDataPresent(DataFormats.FileDrop) is false)
                 return;

@@ -37,7 +37,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         #region 在线设置定时器
 
         private System.Timers.Timer _onlineTimer;
-        private CommBoardModel tp;
+        private CommBoardModel _commBoard;
 
         public ProjectsManager ProjectsNode
         {
@@ -46,8 +46,8 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 
         public CommBoardModel CommBoard
         {
-            get { return tp; }
-            private set { tp = value; }
+            get { return _commBoard; }
+            private set { _commBoard = value; }
         }
 
         public ILog Logger

@@ -16,7 +16,7 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 
         #region 工具菜单
 
-        private ModuleViewModel acn;
+        private ModuleViewModel _moduleNode;
         private MenuItemBase _uploadMenu;
         private MenuItemBase _downloadMenu;
         private MenuItemBase _renameMenu;
@@ -190,8 +190,8 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
 
         public ModuleViewModel ModuleNode
         {
-            get { return this.acn; }
-            private set { this.acn = value; }
+            get { return this._moduleNode; }
+            private set { this._moduleNode = value; }
         }
 
         private void Submodule_PropertyChanged(object sender, PropertyChangedEventArgs e)
