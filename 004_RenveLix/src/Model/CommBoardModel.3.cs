@@ -252,12 +252,12 @@ namespace RenveLix.Model
                 // Each space-separated token is split on 'x', '-' or '~' into a range; a token
                 // without a separator yields one part and is logged as malformed here. For "1
                 // 3-5", "3-5" becomes the range 3..5 and "1" is logged.
-                var hehe = toSplit.Split(' ').Where(p => !string.IsNullOrWhiteSpace(p)).Select(p =>
+                var rangeTokens = toSplit.Split(' ').Where(p => !string.IsNullOrWhiteSpace(p)).Select(p =>
                  {
                      var data = p.ToLower().Split(new char[3] { 'x', '-', '~' }, StringSplitOptions.RemoveEmptyEntries);
                      return data;
                  }).ToArray();
-                foreach (var item in hehe)
+                foreach (var item in rangeTokens)
                 {
                     if (item.Length == 2)
                     {

@@ -278,12 +278,12 @@ namespace RenveLix.Model
                 // Only tokens containing "-" are read as ranges here; RemoveEmptyEntries means
                 // "5-" yields one part and is logged as an undefined range instead of throwing.
                 var valuesTemp = allowedInSlots.Split(' ').Where(s => s.Contains("-")).Select(s => s.Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
-                foreach (var UseableSubmoduleItemRefDat in valuesTemp)
+                foreach (var rangeBounds in valuesTemp)
                 {
-                    if (UseableSubmoduleItemRefDat.Length == 2)
+                    if (rangeBounds.Length == 2)
                     {
-                        int aa = Convert.ToInt32(UseableSubmoduleItemRefDat[0]);
-                        int bb = Convert.ToInt32(UseableSubmoduleItemRefDat[1]);
+                        int aa = Convert.ToInt32(rangeBounds[0]);
+                        int bb = Convert.ToInt32(rangeBounds[1]);
                         // A reversed range such as "8-5" is logged and skipped, so it allows no
                         // slot.
                         if (aa > bb)
@@ -294,12 +294,12 @@ namespace RenveLix.Model
                         // Ranges must come in ascending order: a range whose start lies below the
                         // previous accepted range's end is logged and dropped, while the earlier
                         // ranges stay in force.
-                        AllowValueInt ttt = AllowValuesIntList.LastOrDefault();
-                        if (ttt != null)
+                        AllowValueInt lastRange = AllowValuesIntList.LastOrDefault();
+                        if (lastRange != null)
                         {
-                            if (ttt.LValue > aa)
+                            if (lastRange.LValue > aa)
                             {
-                                LoggerFactory.GetLogger().Error(DisplayName, string.Format("{0} {1} Check extent.", ttt.LValue, aa));
+                                LoggerFactory.GetLogger().Error(DisplayName, string.Format("{0} {1} Check extent.", lastRange.LValue, aa));
                                 continue;
                             }
                             else

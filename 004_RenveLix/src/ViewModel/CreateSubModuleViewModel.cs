@@ -710,8 +710,8 @@ namespace RenveLix.ViewModel
             {
                 // A range token that does not split into exactly two parts is logged and skipped.
                 // The other tokens are still used.
-                var jj = allowedSubslots.Split(' ').Where(s => s.Contains("...")).Select(s => s.Split(new string[] { "..." }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
-                foreach (var item in jj)
+                var rangeTokens = allowedSubslots.Split(' ').Where(s => s.Contains("...")).Select(s => s.Split(new string[] { "..." }, StringSplitOptions.RemoveEmptyEntries)).ToArray();
+                foreach (var item in rangeTokens)
                 {
                     if (item.Length == 2)
                     {
