@@ -85,7 +85,7 @@ namespace RenveLix.Controls
 
         private void macTextBox_Paste(object sender, DataObjectPastingEventArgs e){
             if (e.DataObject.GetDataPresent(typeof (String))){
-                var txtPasted = ((String) e.DataObject.GetData(typeof (String))).ToString();
+                var txtPasted = (String) e.DataObject.GetData(typeof (String));
                 MessageBox.Show(txtPasted);
             }
             // The paste is always cancelled, so pasted text never reaches any field.

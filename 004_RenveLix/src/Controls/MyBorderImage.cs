@@ -33,7 +33,6 @@ namespace RenveLix.Controls
         private readonly System.Windows.Controls.Image image;
         public MyBorderImage(string PicPath,int PicHeight,string ItDeviceName )
         {
-            DeviceName = "";
             DeviceName = ItDeviceName;
             image = new System.Windows.Controls.Image();
             image.Height = PicHeight;
@@ -61,7 +60,6 @@ namespace RenveLix.Controls
         {
             if (sender is MyBorderImage)
             {
-                MyBorderImage it = (MyBorderImage)sender;
                 // Sends a ShowHardwareManualCommand for this device through AIOMessage.
                 AIOMessage.Send(new ShowHardwareManualCommand(DeviceName));
                 image.Margin = new Thickness(0);
@@ -82,7 +80,6 @@ namespace RenveLix.Controls
         {
             if (sender is MyBorderImage)
             {
-                MyBorderImage it = (MyBorderImage)sender;
                 this.BorderThickness = new Thickness(2);
             }
         }
@@ -91,7 +88,6 @@ namespace RenveLix.Controls
         {
             if (sender is MyBorderImage)
             {
-                MyBorderImage it = (MyBorderImage)sender;
                 this.BorderThickness = new Thickness(0);
             }
         }

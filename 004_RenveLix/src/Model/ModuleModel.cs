@@ -484,7 +484,7 @@ namespace RenveLix.Model
                             DoUploadAllParams();
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         _commboard.Dispose();
                         throw;
@@ -519,7 +519,7 @@ namespace RenveLix.Model
                             DoDownloadAllParams();
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         _commboard.Dispose();
                         throw;

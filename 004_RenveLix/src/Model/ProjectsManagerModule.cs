@@ -225,7 +225,6 @@ namespace RenveLix.Model
                         uint sCnt = 1;
                         for (uint s = 0; s < sCnt; s++)
                         {
-                            tempFunctionInfo = new BladeIOFunctionDataStruct(); ;
                             tempFunctionInfo = AIODevice.GetModuleFunctionInfo(m, s);
                             // Only the root reply sets the module count; a count of 0 ends the
                             // loop after the first module.

@@ -758,7 +758,7 @@ namespace RenveLix.ViewModel
                 {
                     intItems = allowedSubslots.Split(' ').Where(s => !s.Contains("...")).Select(s => Convert.ToInt32(s)).ToArray();
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     LoggerFactory.GetLogger().Warning("模块的AllowedInSubslots格式错误，自动跳过..." + allowedSubslots);
                 }
