@@ -157,7 +157,7 @@ namespace RenveLix.Model
 
                     // A module with ModuleID 0x01 is skipped completely, submodules included, and
                     // uses up no addresses.
-                    if (item.ModuleID != 0x01)
+                    if (item.ModuleID != EmptyModuleId)
                     {
                         ObservableCollection<AddressItem> addressItems = new ObservableCollection<AddressItem>();
 
@@ -445,7 +445,7 @@ namespace RenveLix.Model
                 {
                     item.AddressItems.Clear();
                     // ModuleID 0x01 is skipped here too, so it adds no byte offsets.
-                    if (item.ModuleID != 0x01)
+                    if (item.ModuleID != EmptyModuleId)
                     {
                         ObservableCollection<AddressItem> addressItems = new ObservableCollection<AddressItem>();
 
@@ -815,7 +815,7 @@ namespace RenveLix.Model
                     // below when the module has IoData.
                     item.AddressItems.Clear();
                     item.EDSAddressItems?.Clear();
-                    if (item.ModuleID != 0x01)
+                    if (item.ModuleID != EmptyModuleId)
                     {
                         ObservableCollection<AddressItem> normalAddressItems = new ObservableCollection<AddressItem>();
                         ObservableCollection<AddressItem> edsAddressItems = new ObservableCollection<AddressItem>();

@@ -70,7 +70,7 @@ namespace RenveLix.Model
                 int totallen = _recorddatalist.Sum(m => m.Length);
                 // A length mismatch is rejected unless the box's ModuleID is 1; for that box a
                 // short or long value is still split record by record.
-                if (value.Length != totallen && _aioBoxbase.ModuleID != 1)
+                if (value.Length != totallen && _aioBoxbase.ModuleID != AioBoxbase.EmptyModuleId)
                 {
                     throw new Exception(string.Format("Sum of submodule record length Not compatible with the length of current datas(Need {0} , But is {1})!", totallen, value.Length));
                 }
