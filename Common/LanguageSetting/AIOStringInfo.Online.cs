@@ -1,7 +1,7 @@
 namespace LanguageSetting
 {
     /// <summary>
-    /// Texts of the program's online work with a station (004); the {n} placeholders are filled by
+    /// Texts of the program's online work with a station (RenveLix); the {n} placeholders are filled by
     /// the callers.
     /// </summary>
     public static partial class AIOStringInfo

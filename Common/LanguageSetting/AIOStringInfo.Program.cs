@@ -1,7 +1,7 @@
 namespace LanguageSetting
 {
     /// <summary>
-    /// Texts of the configuration program (004); the {n} placeholders are filled by the callers.
+    /// Texts of the configuration program (RenveLix); the {n} placeholders are filled by the callers.
     /// </summary>
     public static partial class AIOStringInfo
     {

@@ -1,7 +1,7 @@
 namespace LanguageSetting
 {
     /// <summary>
-    /// Texts of the program's windows and view models (004); the {n} placeholders are filled by
+    /// Texts of the program's windows and view models (RenveLix); the {n} placeholders are filled by
     /// the callers.
     /// </summary>
     public static partial class AIOStringInfo

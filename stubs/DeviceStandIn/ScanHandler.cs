@@ -1,4 +1,4 @@
-// Stand-in: answers the network scan and its per-device commands (UDP 8967 and 64321), and 004's
+// Stand-in: answers the network scan and its per-device commands (UDP 8967 and 64321), and RenveLix's
 // module search (UDP 1024), from the Station's state (not a real device).
 using System;
 using System.Linq;
@@ -10,13 +10,13 @@ namespace DeviceStandIn
     public class ScanHandler
     {
         /// <summary>
-        /// The scan ports of 003's dialog, and 1024 where 004's search dialog sends its module
+        /// The scan ports of JaltaRix's dialog, and 1024 where RenveLix's search dialog sends its module
         /// search.
         /// </summary>
         public static readonly int[] Ports = { 8967, 64321, 1024 };
 
         /// <summary>
-        /// 004's module search (ScanModuleViewModel): 05 00 07 00 00 and its CRC; answered with
+        /// RenveLix's module search (ScanModuleViewModel): 05 00 07 00 00 and its CRC; answered with
         /// the scan reply.
         /// </summary>
         public static readonly byte[] ModuleSearch = new byte[] { 5, 0, 7, 0, 0 }.Concat(new byte[] { 5, 0, 7, 0, 0 }.CRC16()).ToArray();

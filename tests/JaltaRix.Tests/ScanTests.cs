@@ -16,7 +16,7 @@ using Xunit;
 namespace JaltaRix.Tests
 {
     /// <summary>
-    /// The scan dialog's jobs through the scan dialog's view model as 004 opens it, against the station
+    /// The scan dialog's jobs through the scan dialog's view model as RenveLix opens it, against the station
     /// stand-in. The station answers on 127.0.0.2, loopback as well, so that its TCP port cannot
     /// clash with the stand-in of BoxPconn.Tests on 127.0.0.1; the host sends from 127.0.0.1.
     /// </summary>
