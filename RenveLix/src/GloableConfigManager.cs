@@ -34,6 +34,15 @@ namespace RenveLix
         public string GsdFileName { get; set; } = "RemoteIO.gsd";
 
         /// <summary>
+        /// The passwords of the updater's upgrade mode and of the manager and reseller roles.
+        /// </summary>
+        public string ForceUpdatePassword { get; set; } = "zp";
+
+        public string ManagerPassword { get; set; } = "<admin_password>";
+
+        public string ResellerPassword { get; set; } = "<reseller_password>";
+
+        /// <summary>
         /// The languages the program offers (not read from the settings file).
         /// </summary>
         [XmlIgnore]

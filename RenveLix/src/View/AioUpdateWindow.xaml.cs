@@ -175,7 +175,7 @@ namespace RenveLix.View
                 {
                     // Only an exact, case-sensitive match switches the view model to ForceUpdate;
                     // any other input shows the error text and leaves the mode unchanged.
-                    if (window.Password.Equals("zp"))
+                    if (window.Password.Equals(GloableConfigManager.Instance.ForceUpdatePassword))
                     {
                         var data = this.DataContext as AIoUpdateViewModel;
                         if (data != null)

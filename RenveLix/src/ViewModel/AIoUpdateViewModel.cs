@@ -201,7 +201,7 @@ namespace RenveLix.ViewModel
 
             // The password is compared case-insensitively; a match to the current role sends no
             // message.
-            if (password.ToLower() == "<admin_password>")
+            if (password.ToLower() == GloableConfigManager.Instance.ManagerPassword)
             {
 
                 // The role message makes every registered view model run UpdateRoles, including
@@ -213,7 +213,7 @@ namespace RenveLix.ViewModel
                     Messenger.Default.Send<OperationLevel>(GloableConfigManager.Instance.operationLevel, "ChangOperationLevel");
                 }
             }
-            else if(password.ToLower() == "<reseller_password>") 
+            else if(password.ToLower() == GloableConfigManager.Instance.ResellerPassword) 
             {
 
                 if (GloableConfigManager.Instance.operationLevel != OperationLevel.Reseller)
