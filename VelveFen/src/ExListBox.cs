@@ -16,8 +16,8 @@ namespace VelveFen
                     // its final entry in view.
                     this.ScrollIntoView(e.NewItems[iNum - 1]);
                 }
-                base.OnItemsChanged(e);
             }
+            base.OnItemsChanged(e);
         }
     }
 }

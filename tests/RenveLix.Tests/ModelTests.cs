@@ -156,6 +156,23 @@ namespace RenveLix.Tests
             board.IPAddress = "192.168.0.10";
             board.IPAddress = "192.168.0.300";
             Assert.Equal("192.168.0.10", board.IPAddress);
+
+            // A parameter whose description lists no allowed values takes any value of its type.
+            ParameterRecordDataItemRef substitute = Profile.FindModuleItem(0x2004).VirtualSubmoduleList[0].RecordDataList[0].Ref[0];
+            string allowed = substitute.AllowedValues;
+            substitute.AllowedValues = null;
+            try
+            {
+                ModuleModel ao2 = Coupler(Gateway).AddModule(0x2004);
+                ao2.VirtualSubmoduleItem.RecordDataList[0].RefList[0].DatasText = "-5";
+                Assert.Equal(new byte[] { 0xFB, 0xFF, 0, 0 }, ao2.VirtualSubmoduleItem.ConfigDatas);
+                Exception notANumber = Assert.ThrowsAny<Exception>(() => ao2.VirtualSubmoduleItem.RecordDataList[0].RefList[0].DatasText = "x");
+                Assert.Equal(string.Format(AIOStringInfo.ErrDataValueRange, ",", AIOStringInfo.Integer), notANumber.Message);
+            }
+            finally
+            {
+                substitute.AllowedValues = allowed;
+            }
         }
 
         [Fact]
@@ -230,6 +247,11 @@ namespace RenveLix.Tests
             outputs.Output[1].IsCurrentDataDown = true;
             Assert.Equal(new byte[] { 0x0F, 0xAA, 0, 0 }, outputs.OutputDatasTemp);
             Assert.Equal(new byte[] { 0x0F, 0xF0, 0, 0 }, outputs.OutputDatasTemp);
+
+            // A signed byte above 0x7F shows as its negative value in decimal.
+            DataItemObject signed = new DataItemObject(ai, new DataItemT { DataType = "Integer8" }, "I8", "", false) { IsHexDisplay = false };
+            signed.Datas = new byte[] { 0xFE };
+            Assert.Equal("-2", signed.DatasText);
         }
     }
 }

@@ -37,9 +37,9 @@ namespace RenveLix.Controls
             if (e.DataObject.GetDataPresent(typeof(string)))
             {
                 var text = e.DataObject.GetData(typeof(string)).ToString().Replace(" ", "");
-                // Only digits with optional dot-separated groups of up to two digits pass, e.g.
-                // "12.5"; anything else is dropped and nothing is pasted.
-                if (text != null && !text.Contains(",") && Regex.IsMatch(text, @"^[1-9]\d*(\.\d{0,2})*$|^0(\.\d{0,2})*$"))//没有','
+                // Only one byte of one or two hex digits passes, e.g. "1F"; anything else is
+                // dropped and nothing is pasted.
+                if (text != null && !text.Contains(",") && Regex.IsMatch(text, @"^[0-9A-Fa-f]{1,2}$"))//没有','
                 {
                     var i = this.SelectionStart;
 

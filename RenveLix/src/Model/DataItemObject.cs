@@ -442,7 +442,7 @@ namespace RenveLix.Model
                 switch (this.DataType)
                 {
                     case DataItemTypeEnum.Integer8:
-                        return Convert.ToSByte(bt[0]).ToString(format);
+                        return ((sbyte)bt[0]).ToString(format);
                     case DataItemTypeEnum.Integer16:
                         return BitConverter.ToInt16(bt, 0).ToString(format);
 

@@ -621,9 +621,9 @@ namespace RenveLix.Model
             }
             catch
             {
-                // Called from the constructor while _allowValues may still be null. string.Join
-                // then writes an empty list.
-                var otherErrRange = string.Join(",", _allowValues);
+                // Called from the constructor while _allowValues may still be null; that is
+                // written as an empty list.
+                var otherErrRange = string.Join(",", _allowValues ?? new object[0]);
                 var selectErrRange = string.Join(",", _allowValuesRange.Select(m => string.Format("{0}~{1}", m.SValue, m.LValue)));
                 throw new Exception(GetExMsg(otherErrRange, selectErrRange));
             }
@@ -654,6 +654,9 @@ namespace RenveLix.Model
         private bool ValidValue(object value)
         {
             dynamic dynamicValue = value;
+            // A parameter that lists no allowed values takes any value of its type.
+            if (string.IsNullOrEmpty(AllowedValues?.Trim(' ')))
+                return true;
             if (_allowValues != null)
             {
                 // object.Contains uses Equals on boxed values. A byte 5 matches only a byte 5, not

@@ -22,13 +22,13 @@ namespace RenveLix.View {
 
         private void BtnOk_Click(object sender, RoutedEventArgs e) {
 
-            // This fails if nothing is selected, for example when CurrentLanguage matches no entry
-            // in Languages.
-            string oldLanguage = this.CmbLanguage.SelectedValue.ToString();
+            // This is null if nothing is selected, for example when CurrentLanguage matches no
+            // entry in Languages; the saved language then stays.
+            string oldLanguage = this.CmbLanguage.SelectedValue?.ToString();
 
             // The config is saved only when the language changed. The log message asks for a
             // restart, so the new language does not take effect in the running session.
-            if (!oldLanguage.Equals(GloableConfigManager.Instance.CurrentLanguage)) {
+            if (oldLanguage != null && !oldLanguage.Equals(GloableConfigManager.Instance.CurrentLanguage)) {
                 GloableConfigManager.Instance.CurrentLanguage = this.CmbLanguage.SelectedValue.ToString();
                 try {
                     GloableConfigManager.SaveConfig();

@@ -166,13 +166,14 @@ namespace RenveLix.ViewModel
                 }
 
                 // This flat list, keyed by module ID, is used below to copy AllowedInSlots onto
-                // the submodules the module already holds.
-                useableSubModules.Add(new UseableSubModule(
-                    PubFile._iSo15745Profile.GetTextByTextID(canUseModuleItem.ModuleInfo.Name.TextId),
-                    canUseModuleItem.ID, canUseModule.AllowedInSubslots,
-                    PubFile._iSo15745Profile.GetTextByTextID(canUseModuleItem.ModuleInfo.InfoText.TextId),
-                    canUseModuleItem.ModuleInfo.ConfigConfirm
-                ));
+                // the submodules the module already holds. A target the profile lacks is left out.
+                if (canUseModuleItem != null)
+                    useableSubModules.Add(new UseableSubModule(
+                        PubFile._iSo15745Profile.GetTextByTextID(canUseModuleItem.ModuleInfo.Name.TextId),
+                        canUseModuleItem.ID, canUseModule.AllowedInSubslots,
+                        PubFile._iSo15745Profile.GetTextByTextID(canUseModuleItem.ModuleInfo.InfoText.TextId),
+                        canUseModuleItem.ModuleInfo.ConfigConfirm
+                    ));
             }
 
 

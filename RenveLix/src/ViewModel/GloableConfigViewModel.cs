@@ -25,9 +25,9 @@ namespace RenveLix.ViewModel
             AccentColors = ThemeManager.Accents
                                 .Select(a => new AccentColorMenuData() { Name = a.Name, ColorBrush = a.Resources["AccentColorBrush"] as Brush })
                                 .ToList();
-            // If the saved accent name matches no accent, this is null and the CurrentColor setter
-            // will throw.
-            CurrentColor = AccentColors.FirstOrDefault(a => a.Name == GloableConfigManager.Instance.Accent);
+            // If the saved accent name matches no accent, the accent in force is taken instead.
+            CurrentColor = AccentColors.FirstOrDefault(a => a.Name == GloableConfigManager.Instance.Accent)
+                ?? AccentColors.FirstOrDefault(a => a.Name == ThemeManager.DetectAppStyle(Application.Current)?.Item2.Name);
             // Keeps the accent in force on opening so Cancel can restore it and Ok can tell
             // whether it changed.
             _currentColorTemp = CurrentColor;
@@ -36,8 +36,8 @@ namespace RenveLix.ViewModel
             GsdFilePath = GloableConfigManager.Instance.GsdFileName;
             //初始化GSD文件
             Languages = GloableConfigManager.Instance.Languages;
-            // Null when the saved language is not in the list; OkCommand then fails on
-            // CurrentLanguage.Language.
+            // Null when the saved language is not in the list; OkCommand then keeps the saved
+            // language unless one is chosen.
             CurrentLanguage = Languages.FirstOrDefault(l => l.Language == GloableConfigManager.Instance.CurrentLanguage);
             // Must run after GsdFilePath is set, because the refresh keeps the selection only if
             // that file still exists.
@@ -209,7 +209,7 @@ namespace RenveLix.ViewModel
                     var needReload = false;
                     // Language and GSD changes take effect only after a restart, so they set
                     // needReload; an accent change only needs saving.
-                    if (!CurrentLanguage.Language.Equals(GloableConfigManager.Instance.CurrentLanguage))
+                    if (CurrentLanguage != null && !CurrentLanguage.Language.Equals(GloableConfigManager.Instance.CurrentLanguage))
                     {
                         GloableConfigManager.Instance.CurrentLanguage = CurrentLanguage.Language;
                         LoggerFactory.GetLogger().Info(string.Format(AIOStringInfo.MsgConfigCurrentLanguage, CurrentLanguage.LanguageName));

@@ -316,14 +316,13 @@ namespace RenveLix.ViewModel
             {
                 return true;
             }
-            // With no file chosen yet, the save goes through Save As. The result becomes false
-            // only if the user cancels that dialog.
+            // With no file chosen yet, the save goes through Save As. The result is false when the
+            // user cancels that dialog or the file can't be written.
             if (String.IsNullOrEmpty(projectFilepath))
             {
                 return SaveAsProjectWithRe();
             }
-            SaveProject(projectFilepath,"IO-Config");
-            return true;
+            return SaveProject(projectFilepath,"IO-Config");
         }
         /// <summary>
         /// 保存项目
@@ -455,7 +454,7 @@ namespace RenveLix.ViewModel
                     // language, otherwise the help file opens at its start.
                     if (HtmlName != "")
                     {
-                        System.Windows.Forms.Help.ShowHelp(null, name, System.Windows.Forms.HelpNavigator.TopicId, HtmlName + ".html");
+                        System.Windows.Forms.Help.ShowHelp(null, name, System.Windows.Forms.HelpNavigator.Topic, HtmlName + ".html");
                     }
                     else
                     {
@@ -517,8 +516,7 @@ namespace RenveLix.ViewModel
             };
             if (dialog.ShowDialog() == true)
             {
-                SaveProject(dialog.FileName, "IO-Config");
-                return true;
+                return SaveProject(dialog.FileName, "IO-Config");
             }
             // False means the user cancelled, and the caller should not treat the project as
             // saved.
@@ -548,7 +546,7 @@ namespace RenveLix.ViewModel
         /// 保存项目
         /// </summary>
         /// <param name="filepath"></param>
-        private void SaveProject(string filepath,string proName = "IO-Config")
+        private bool SaveProject(string filepath,string proName = "IO-Config")
         {
             try
             {
@@ -605,18 +603,20 @@ namespace RenveLix.ViewModel
                 }
                 string xmlDatas = Tools.XmlSerializeHelper.Serializer(typeof(AioBoxProfile), profile);
                 // The profile is serialized to XML, BZip2-compressed and written as text; an
-                // exception anywhere in the save is logged, and the stored file path is then left
-                // unchanged.
+                // exception anywhere in the save is logged and gives false, and the stored file
+                // path is left unchanged.
                 File.WriteAllText(filepath, BZip2Helper.Compress(xmlDatas));
                 // The path is remembered only after a successful write. A later plain Save then
                 // reuses it without asking, and a failed first save keeps Save routing to the Save
                 // As dialog.
                 projectFilepath = filepath;
                 Logger.Info(string.Format(AIOStringInfo.MsgProjectSaveAll, filepath));
+                return true;
             }
             catch (Exception ex)
             {
                 Logger.Error(ex.Message, ex);
+                return false;
             }
         }
         #endregion

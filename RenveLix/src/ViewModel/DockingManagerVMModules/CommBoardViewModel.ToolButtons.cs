@@ -338,13 +338,27 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void ExecuteUpload()
         {
-            await CommBoard.UploadAllParamsAsync();
+            try
+            {
+                await CommBoard.UploadAllParamsAsync();
+            }
+            catch (Exception ex)
+            {
+                Logger.Warning(NodeName, ex.Message);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private async void ExecuteUploadValue()
         {
-            await CommBoard.UploadAllParamsAsync();
+            try
+            {
+                await CommBoard.UploadAllParamsAsync();
+            }
+            catch (Exception ex)
+            {
+                Logger.Warning(NodeName, ex.Message);
+            }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ExecuteDelete()
