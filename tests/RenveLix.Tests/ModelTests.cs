@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GSDPro;
@@ -173,6 +174,11 @@ namespace RenveLix.Tests
             {
                 substitute.AllowedValues = allowed;
             }
+
+            // A visible string in a little-endian record reads back as it was written.
+            RefModel name = new RefModel(Coupler(Gateway).VirtualSubmoduleItem.RecordDataList[0], new ParameterRecordDataItemRef { DataType = "VisibleString", Length = 4 });
+            name.DatasText = "ab";
+            Assert.Equal("ab", name.DatasText);
         }
 
         [Fact]
@@ -252,6 +258,29 @@ namespace RenveLix.Tests
             DataItemObject signed = new DataItemObject(ai, new DataItemT { DataType = "Integer8" }, "I8", "", false) { IsHexDisplay = false };
             signed.Datas = new byte[] { 0xFE };
             Assert.Equal("-2", signed.DatasText);
+
+            // A big-endian array shows its first element, the one an edit writes.
+            DataItemObject words = new DataItemObject(ai, new DataItemT { DataType = "Unsigned16", Length = 2 }, "U16", "", false) { IsHexDisplay = false, IsBigEndian = true };
+            words.DatasTempText = "258";
+            Assert.Equal(new byte[] { 1, 2, 0, 0 }, words.DatasTemp);
+            Assert.Equal("258", words.DatasTempText);
+
+            // A float is read back in the culture it is shown in, whatever the machine's culture.
+            CultureInfo machine = CultureInfo.CurrentCulture;
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                DataItemObject real = new DataItemObject(ai, new DataItemT { DataType = "Float32" }, "F", "", false) { IsHexDisplay = false };
+                real.DatasTempText = "1.5";
+                Assert.Equal("1.5", real.DatasTempText);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = machine;
+            }
         }
     }
 }

@@ -399,12 +399,13 @@ namespace RenveLix.Model
 
                     case DataItemTypeEnum.Float32:
                         // Floats are always parsed as decimal, even in hex display mode. Only the
-                        // "0X" prefix path accepts a raw hex pattern for a float.
-                        number = Single.Parse(valueS);
+                        // "0X" prefix path accepts a raw hex pattern for a float. They are parsed
+                        // in the invariant culture that GetText shows them in.
+                        number = Single.Parse(valueS, CultureInfo.InvariantCulture);
                         break;
 
                     case DataItemTypeEnum.Float64:
-                        number = Double.Parse(valueS);
+                        number = Double.Parse(valueS, CultureInfo.InvariantCulture);
                         break;
 
                     default:
@@ -435,10 +436,10 @@ namespace RenveLix.Model
             }
             else
             {
-                // BitConverter reads machine order, so a big-endian buffer is reversed into
-                // little-endian before conversion. Only the first bytes the type needs are read,
-                // so for an array item (Length > 1) the decimal text shows just the first element.
-                byte[] bt = (IsBigEndian ? data.Reverse<byte>().ToArray() : data);
+                // BitConverter reads machine order, so a big-endian element is reversed into
+                // little-endian before conversion. Only the first element is read, so for an array
+                // item (Length > 1) the decimal text shows just the element that an edit writes.
+                byte[] bt = (IsBigEndian ? data.Take(EnumTypeHelper.GetLength(DataType)).Reverse<byte>().ToArray() : data);
                 switch (this.DataType)
                 {
                     case DataItemTypeEnum.Integer8:

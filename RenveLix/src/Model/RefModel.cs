@@ -561,9 +561,9 @@ namespace RenveLix.Model
                     case RecordDataRefTypeEnum.Float64:
                         return BitConverter.ToDouble(writeToBuffer, 0).ToString();
                     case RecordDataRefTypeEnum.VisibleString:
-                        // Strings are reversed once more after the endian step. This undoes the
-                        // earlier reversal for big-endian records and reverses little-endian ones.
-                        return Encoding.UTF8.GetString(writeToBuffer.Reverse().ToArray()).TrimEnd('\0');
+                        // Strings are written in text order whatever the record's byte order, so
+                        // they are read from Datas as they stand.
+                        return Encoding.UTF8.GetString(Datas).TrimEnd('\0');
                     case RecordDataRefTypeEnum.OctetString:
                         return Encoding.UTF8.GetString(writeToBuffer.Reverse().ToArray()).TrimEnd('\0');
                     default:

@@ -283,7 +283,10 @@ namespace RenveLix.ViewModel
                     {
                         ModuleInfoTemp childMd = _rootBaseNodeViewModel.Children[i] as ModuleInfoTemp;
                         var aa = useableModules.Where(m => childMd.ModuleID == m.ModuleID).FirstOrDefault();
-                        CurrentRV = CurrentRV - aa.PowerConsumption;
+                        if (aa != null)
+                        {
+                            CurrentRV = CurrentRV - aa.PowerConsumption;
+                        }
                     }
                 }
                 else
@@ -292,7 +295,10 @@ namespace RenveLix.ViewModel
                     {
                         ModuleInfoTemp childMd = _rootBaseNodeViewModel.Children[i] as ModuleInfoTemp;
                         var aa = useableModules.Where(m => childMd.ModuleID == m.ModuleID).FirstOrDefault();
-                        CurrentRV = CurrentRV - aa.PowerConsumption;
+                        if (aa != null)
+                        {
+                            CurrentRV = CurrentRV - aa.PowerConsumption;
+                        }
                     }
                 }
             }
@@ -319,13 +325,19 @@ namespace RenveLix.ViewModel
                     {
                         ModuleInfoTemp childMd = _rootBaseNodeViewModel.Children[i] as ModuleInfoTemp;
                         var aa = useableModules.Where(m => childMd.ModuleID == m.ModuleID).FirstOrDefault();
-                        CurrentRV = CurrentRV - aa.PowerConsumption;
+                        if (aa != null)
+                        {
+                            CurrentRV = CurrentRV - aa.PowerConsumption;
+                        }
                     }
                     else if (powerindexPlus == 0 & flag && i > SelectIndex && i < _rootBaseNodeViewModel.Children.Count && SelectIndex == _rootBaseNodeViewModel.Children.Count)
                   {
                       ModuleInfoTemp childMd = _rootBaseNodeViewModel.Children[i] as ModuleInfoTemp;
                       var aa = useableModules.Where(m => childMd.ModuleID == m.ModuleID).FirstOrDefault();
-                      CurrentRV = 0 - aa.PowerConsumption;
+                      if (aa != null)
+                      {
+                          CurrentRV = 0 - aa.PowerConsumption;
+                      }
                   }
               }
           }

@@ -74,7 +74,15 @@ namespace RenveLix.ViewModel
                     {
                         var fileName = Path.GetFileName(item);
                         //添加
-                        File.Copy(item, GloableConfigManager.Instance.GsdDir + fileName, true);
+                        try
+                        {
+                            File.Copy(item, GloableConfigManager.Instance.GsdDir + fileName, true);
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.Message);
+                            continue;
+                        }
                         if (!GsdFiles.Contains(fileName))
                         {
                             GsdFiles.Add(fileName);
@@ -87,7 +95,7 @@ namespace RenveLix.ViewModel
                         MessageBox.Show(string.Format(AIOStringInfo.FileExtensionError, item, ".gsd"));
                     }
                 }
-                // A failing File.Copy is not caught here, so IsBusy would stay true.
+                // A file that can't be copied is reported and skipped, so IsBusy is cleared.
                 IsBusy = false;
             }
         }

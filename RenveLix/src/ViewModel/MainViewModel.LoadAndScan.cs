@@ -399,11 +399,9 @@ namespace RenveLix.ViewModel
                     // Module ids are written back as hex text so that CreateModule parses them the
                     // same way it does on load.
                     CommBoardModel commBoard = pjm.CreateModule(sourceBoard.ModuleID.ToString("X"), sourceBoard.SelectInterface, sourceBoard.PortName, sourceBoard.IPAddress, sourceBoard.DisplayName);
-                    // This runs before the null check below, so a null board throws here. The same
-                    // holds for lines 364 to 366.
-                    commBoard.Modules.CollectionChanged -= commBoard.Submodules_CollectionChanged;
                     if (commBoard != null)
                     {
+                        commBoard.Modules.CollectionChanged -= commBoard.Submodules_CollectionChanged;
                         // The config array is assigned, not copied, so the pasted node and the
                         // source may share one buffer.
                         commBoard.VirtualSubmoduleItem.ConfigDatas = sourceBoard.VirtualSubmoduleItem.ConfigDatas;
@@ -422,12 +420,12 @@ namespace RenveLix.ViewModel
                             moduleItem.DoSubmodules_CollectionChanged();
                             moduleItem.SubModules.CollectionChanged += moduleItem.Submodules_CollectionChanged;
                         }
+                        commBoard.DoSubmodules_CollectionChanged();
+                        // Addresses are recalculated before the handler is reattached, matching the
+                        // order used when loading.
+                        commBoard.UpdateItemAddress();
+                        commBoard.Modules.CollectionChanged += commBoard.Submodules_CollectionChanged;
                     }
-                    commBoard.DoSubmodules_CollectionChanged();
-                    // Addresses are recalculated before the handler is reattached, matching the
-                    // order used when loading.
-                    commBoard.UpdateItemAddress();
-                    commBoard.Modules.CollectionChanged += commBoard.Submodules_CollectionChanged;
                 }
                 ProjectList.Add(pjm);
                 UpdataChildMenu();

@@ -517,12 +517,15 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             // Blank lines are removed before the connections are appended, and then one blank line
             // is added at the end as the section footer.
             slotsData = slotsData.Where((e) => e != "").ToList();
+            if (slotsData.Count == 0)
+            {
+                slotsData.Add("");
+            }
             slotsData.AddRange(connectsData);
             slotsData.Add("");
 
-            // This overwrites the first non-blank template line, so the template group must hold
-            // at least one line. If it does not, slotsData holds only the connection lines and the
-            // footer, and the first connection line is the one replaced.
+            // This overwrites the first non-blank template line. With no template lines, it
+            // fills the blank line put in front of the connection lines, so none is lost.
             slotsData[0] = "Slots =" + connectionsValue;
 
             // Stores the rebuilt list under "PathOptions", which adds that key or replaces an

@@ -319,9 +319,9 @@ namespace RenveLix.ViewModel.DockingManagerVMModules
             Logger.Info(NodeName, LanguageSetting.AIOStringInfo.MsgModuleManage);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private async void ExecuteOnline()
+        private void ExecuteOnline()
         {
-            await Online();
+            TryOnline();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ExecuteOffline()
